@@ -98,7 +98,7 @@ public class ChattingSystem : UnityEngine.MonoBehaviour
         ShowY = 880;
         // Index j counts back from the newest message, which is drawn lowest at y 880; each older
         // one sits 25 px higher.
-        for (int j = 1; j < ShowMaxWin && j < Texts.length; j++)
+        for (int j = 1; j < ShowMaxWin && j <= Texts.length; j++)
         {
             UnityEngine.GUI.Label(new UnityEngine.Rect(10, ShowY, 600, 30), TextsString[TextsString.Length - j]);
             ShowY -= 25;
@@ -111,7 +111,7 @@ public class ChattingSystem : UnityEngine.MonoBehaviour
         int ShowY;
         ShowY = 700;
         // Outside chat mode, ShowLine limits how many recent messages are drawn.
-        for (int j = 1; j <= ShowLine && j < Texts.length; j++)
+        for (int j = 1; j <= ShowLine && j <= Texts.length; j++)
         {
             UnityEngine.GUI.Label(new UnityEngine.Rect(10, ShowY, 600, 30), TextsString[TextsString.Length - j]);
             ShowY -= 25;

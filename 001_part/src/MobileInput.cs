@@ -494,7 +494,7 @@ public class MobileInput : MonoBehaviour
  
 		if(IsSpecialWeapon == true)
 		{
-			SpecialWeaponManage.SendMessage("SpecialGO");
+			SpecialWeaponManage.SendMessage("WeaponActive");
 			IsSpecialWeapon = false;
 			
 		}

@@ -16,7 +16,7 @@ public class Playdead : MonoBehaviour {
 	/// Spawns one dead body, then ignores further calls for two seconds so repeated death messages
 	/// make only one body.
 	/// </summary>
-	public virtual new IEnumerator IDIE () {
+	public virtual new IEnumerator Die () {
 	
 		if(TimeControl)
 		{

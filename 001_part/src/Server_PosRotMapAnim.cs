@@ -413,6 +413,16 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		GameingPlayer[ThePlayerID].SendMessage ("ChangeWeapon", WID);
 	}
 	
+	public virtual void SendReload ()
+	{
+		this.networkView.RPC ("ReloadAll", RPCMode.Others, MyID);
+	}
+	[RPC]
+	public virtual void ReloadAll (int ThePlayerID)
+	{
+		GameingPlayer[ThePlayerID].SendMessage ("Reload");
+	}
+	
 	
 	///////////////BLood Sys////////////////
 	public virtual void RefreshBlood (float DamageGetted, int ID)
