@@ -1,0 +1,85 @@
+// The example host: the engine's part for these scripts. It registers the levels, starts on the
+// menu and runs frames at a fixed step, taking one typed command a line (see README.md).
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+static class Program {
+	static int Main(string[] args) {
+		int width = 1024, height = 768;
+		string prefs = "playerprefs.txt";
+		for (int i = 0; i + 1 < args.Length; i += 2) {
+			if (args[i] == "--width") width = int.Parse(args[i + 1]);
+			else if (args[i] == "--height") height = int.Parse(args[i + 1]);
+			else if (args[i] == "--prefs") prefs = args[i + 1];
+		}
+		Engine.OnLog = Console.WriteLine;
+		Levels.Start(width, height, prefs);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) {
+			try { Run(line.Trim()); }
+			catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException) { Console.WriteLine("? " + line); }
+		}
+		return 0;
+	}
+
+	static void Run(string line) {
+		int space = line.IndexOf(' ');
+		string verb = space < 0 ? line : line.Substring(0, space), rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+		string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		switch (verb) {
+			case "": break;
+			case "frames": Engine.Frames(words.Length > 0 ? int.Parse(words[0]) : 1); break;
+			case "click": Click(rest); Engine.Frame(); break;
+			case "type": Type(rest); Engine.Frame(); break;
+			case "key": Input.Hold(rest); Engine.Frame(); Input.Release(rest); Engine.Frame(); break;
+			case "hold": Input.Hold(rest); break;
+			case "release": Input.Release(rest); break;
+			case "axis": Input.SetAxis(string.Join(" ", words.Take(words.Length - 1)), Number(words[words.Length - 1])); break;
+			case "mouse":
+				Input.mousePosition = new Vector3(Number(words[0]), Number(words[1]), 0);
+				if (words.Length > 2 && words[2] == "click") {
+					GUI.ClickAt(Number(words[0]), Screen.height - Number(words[1]));
+					Input.Hold("mouse 0"); Engine.Frame(); Input.Release("mouse 0");
+				}
+				Engine.Frame();
+				break;
+			case "touch":
+				var touches = new Touch[words.Length / 4];
+				for (int i = 0; i < touches.Length; i++)
+					touches[i] = new Touch { fingerId = int.Parse(words[4 * i]), position = new Vector2(Number(words[4 * i + 1]), Number(words[4 * i + 2])),
+						phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), words[4 * i + 3], true) };
+				Input.SetTouches(touches);
+				Engine.Frame();
+				break;
+			case "show": Console.Write(GUI.Show()); break;
+			case "quit": Engine.QuitRequested = true; break;
+			default: Console.WriteLine("? " + line); break;
+		}
+	}
+
+	/// <summary>"CAPTION [in WINDOW] [#N]": the N-th such button, counting from 1.</summary>
+	static void Click(string rest) {
+		int occurrence = 0, hash = rest.LastIndexOf(" #");
+		if (hash >= 0 && int.TryParse(rest.Substring(hash + 2), out occurrence)) { rest = rest.Substring(0, hash); occurrence--; }
+		else occurrence = 0;
+		int within = rest.LastIndexOf(" in ");
+		if (within > 0) GUI.Click(rest.Substring(0, within), rest.Substring(within + 4), occurrence);
+		else GUI.Click(rest, null, occurrence);
+	}
+
+	/// <summary>"[@NAME | #N] TEXT": into the named field, the N-th field (from 1), or the first one.</summary>
+	static void Type(string rest) {
+		string field = "0";
+		if (rest.StartsWith("@") || rest.StartsWith("#")) {
+			int space = rest.IndexOf(' ');
+			string target = space < 0 ? rest.Substring(1) : rest.Substring(1, space - 1);
+			field = rest[0] == '@' ? target : (int.Parse(target) - 1).ToString();
+			rest = space < 0 ? "" : rest.Substring(space + 1);
+		}
+		GUI.Type(field, rest);
+	}
+
+	static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+}
