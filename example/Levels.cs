@@ -22,6 +22,7 @@ public static class Levels {
 		foreach (var map in DeathMatchMaps) Engine.AddLevel(map + "-DeathMatch", () => Match.Build(map, "DeathMatch"));
 		foreach (var map in ZombieMaps) Engine.AddLevel(map + "-Zombie", () => Match.Build(map, "Zombie"));
 		foreach (var map in CollectionMaps) Engine.AddLevel(map + "-Collection", () => Match.Build(map, "Collection"));
+		Engine.AddLevel("Online", Online);
 		Engine.LoadLevel(0);
 	}
 
@@ -119,6 +120,17 @@ public static class Levels {
 		}).ToArray();
 		basic.ControlsObj = controls;
 		controls.SetActive(false);
+	}
+
+	/// <summary>A level whose players are made by PosRotNew, each peer's through Network.Instantiate.</summary>
+	static void Online() {
+		Make("Ground").AddComponent<BoxCollider>().size = new Vector3(50, 1, 50);
+		var players = Make("Players");
+		var online = players.AddComponent<PosRotNew>();
+		online.PlayerPrefab = Engine.Prefab(Make("OnlinePlayer"));
+		online.PlayerPrefab.AddComponent<AnimPosRotSycrozine>();
+		online.OnlinePlayerObject = new GameObject[64];
+		online.OnlinePlayerData = new NetworkPlayer[64];
 	}
 
 	/// <summary>The weapon models shown on the equipment screen: slot 0 is empty, weapon i is slot i + 1.</summary>

@@ -1,8 +1,11 @@
 // The example host: the engine's part for these scripts. It registers the levels, starts on the
-// menu and runs frames at a fixed step, taking one typed command a line (see README.md).
+// menu and runs frames at a fixed step in real time, taking one typed command a line (see README.md).
 using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 static class Program {
@@ -16,12 +19,32 @@ static class Program {
 		}
 		Engine.OnLog = Console.WriteLine;
 		Levels.Start(width, height, prefs);
-		string line;
-		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) {
-			try { Run(line.Trim()); }
-			catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException) { Console.WriteLine("? " + line); }
+		var typed = new BlockingCollection<string>();
+		new Thread(() => { string read; while ((read = Console.ReadLine()) != null) typed.Add(read); typed.CompleteAdding(); }) { IsBackground = true }.Start();
+		var clock = Stopwatch.StartNew();
+		while (!Engine.QuitRequested) {
+			if (waitFrames == 0) {
+				if (typed.TryTake(out string line)) {
+					try { Run(line.Trim()); }
+					catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException || ex is ArgumentException) { Console.WriteLine("? " + line); }
+					continue;
+				}
+				if (typed.IsCompleted) break;
+			} else waitFrames--;
+			Frame();
+			int late = (int)(Engine.FrameTime * 1000 * frames - clock.ElapsedMilliseconds);
+			if (late > 0) Thread.Sleep(late);
 		}
 		return 0;
+	}
+
+	static int waitFrames;
+	static long frames;
+
+	/// <summary>One frame at the fixed step, kept to real time.</summary>
+	static void Frame() {
+		Engine.Frame();
+		frames++;
 	}
 
 	static void Run(string line) {
@@ -30,10 +53,10 @@ static class Program {
 		string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		switch (verb) {
 			case "": break;
-			case "frames": Engine.Frames(words.Length > 0 ? int.Parse(words[0]) : 1); break;
-			case "click": Click(rest); Engine.Frame(); break;
-			case "type": Type(rest); Engine.Frame(); break;
-			case "key": Input.Hold(rest); Engine.Frame(); Input.Release(rest); Engine.Frame(); break;
+			case "frames": waitFrames = words.Length > 0 ? int.Parse(words[0]) : 1; break;
+			case "click": Click(rest); Frame(); break;
+			case "type": Type(rest); Frame(); break;
+			case "key": Input.Hold(rest); Frame(); Input.Release(rest); Frame(); break;
 			case "hold": Input.Hold(rest); break;
 			case "release": Input.Release(rest); break;
 			case "axis": Input.SetAxis(string.Join(" ", words.Take(words.Length - 1)), Number(words[words.Length - 1])); break;
@@ -41,9 +64,9 @@ static class Program {
 				Input.mousePosition = new Vector3(Number(words[0]), Number(words[1]), 0);
 				if (words.Length > 2 && words[2] == "click") {
 					GUI.ClickAt(Number(words[0]), Screen.height - Number(words[1]));
-					Input.Hold("mouse 0"); Engine.Frame(); Input.Release("mouse 0");
+					Input.Hold("mouse 0"); Frame(); Input.Release("mouse 0");
 				}
-				Engine.Frame();
+				Frame();
 				break;
 			case "touch":
 				var touches = new Touch[words.Length / 4];
@@ -51,7 +74,7 @@ static class Program {
 					touches[i] = new Touch { fingerId = int.Parse(words[4 * i]), position = new Vector2(Number(words[4 * i + 1]), Number(words[4 * i + 2])),
 						phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), words[4 * i + 3], true) };
 				Input.SetTouches(touches);
-				Engine.Frame();
+				Frame();
 				break;
 			case "show": Console.Write(GUI.Show()); break;
 			case "quit": Engine.QuitRequested = true; break;

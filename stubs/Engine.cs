@@ -16,6 +16,7 @@ namespace UnityEngine {
 		static readonly List<Timer> timers = new List<Timer>();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<KeyValuePair<string, Action>> levels = new List<KeyValuePair<string, Action>>();
+		static readonly List<GameObject> prefabs = new List<GameObject>();
 		static bool loading;
 		static int pendingLevel = -1;
 		static float fixedClock;
@@ -59,8 +60,10 @@ namespace UnityEngine {
 			Application.loadedLevel = index;
 			Application.loadedLevelName = levels[index].Key;
 			loading = true;
+			prefabs.Clear();
 			try { levels[index].Value(); }
 			finally { loading = false; }
+			Network.LevelBuilt(levels[index].Key);
 			foreach (var go in objects.ToArray()) if (go.transform.parent == null) Awaken(go);
 		}
 		internal static void RequestLevel(int index) { pendingLevel = index; }
@@ -73,8 +76,10 @@ namespace UnityEngine {
 		/// <summary>Keeps a root object out of the scene: a prefab that Instantiate copies.</summary>
 		public static GameObject Prefab(GameObject root) {
 			root.prefab = true;
+			prefabs.Add(root);
 			return root;
 		}
+		internal static GameObject FindPrefab(string name) { return prefabs.FirstOrDefault(p => p.name == name); }
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 		internal static List<GameObject> SceneObjects() { return objects.Where(g => g.InScene).ToList(); }
@@ -110,6 +115,7 @@ namespace UnityEngine {
 		public static void Frame() {
 			Input.BeginFrame();
 			Time.BeginFrame(FrameTime);
+			Network.Poll();
 			RunStarts();
 			while (fixedClock + Time.fixedDeltaTime <= Time.time && Time.fixedDeltaTime > 0) {
 				fixedClock += Time.fixedDeltaTime;

@@ -1,0 +1,126 @@
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Two game processes: this one, and the example host as a second peer. The lobby announces itself by multicast, so these run only inside the private network namespace that .ci/run sets up.</summary>
+public class NetworkTests {
+	static void Menu() {
+		Assert.True(NetworkInterface.GetAllNetworkInterfaces().All(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback), "run inside the private network namespace (.ci/run)");
+		Levels.Start(1024, 768, Path.GetTempFileName());
+		Engine.Frame();
+		GUI.Click("Multiplayer");
+		Engine.Frame();
+	}
+
+	static void Host(string name) {
+		Menu();
+		GUI.Type("UserName", name);
+		Engine.Frame();
+		GUI.Click("Host");
+		Engine.Frame();
+	}
+
+	static Peer Join(string name) {
+		var peer = new Peer();
+		peer.Type("click Multiplayer");
+		peer.Type("type @UserName " + name);
+		peer.Type("click Join");
+		Assert.True(Peer.Until(() => Play.Shows(name + " : Ready!")));
+		return peer;
+	}
+
+	[Fact]
+	public void J2_ClientJoinsSeesTheLobbyAndQuits() {
+		Host("Ann");
+		using (var joe = Join("Joe")) {
+			Assert.True(joe.Shows("\"Ann   : Ready to Go!\""));
+			Assert.True(joe.Shows("\"Joe   : Ready to Go!\""));
+			GUI.Type("1", "2");
+			Engine.Frame();
+			GUI.Click("Idiot", "Seting");
+			Engine.Frame();
+			Assert.True(joe.Shows("\"Bots : 2\""));
+			Assert.True(joe.Shows("\"Basic\""));
+			joe.Type("click Quit");
+			Assert.True(Peer.Until(() => !Play.Shows("Joe : Ready!")));
+			Assert.True(joe.Shows("button \"Multiplayer\""));
+		}
+	}
+
+	[Fact]
+	public void KickedOrLeftBehindTheClientGoesBackToTheMenu() {
+		Host("Ann");
+		using (var joe = Join("Joe")) {
+			GUI.Click("Kick it", "PlayerList");
+			Engine.Frame();
+			Assert.True(joe.Shows("button \"Multiplayer\""));
+			Assert.False(Play.Shows("Joe : Ready!"));
+		}
+		Host("Ann");
+		using (var joe = Join("Joe")) {
+			GUI.Click("Quit");
+			Engine.Frame();
+			Assert.True(joe.Shows("button \"Multiplayer\""));
+		}
+	}
+
+	[Fact]
+	public void StartLoadsTheMapOnEveryPeer() {
+		Host("Ann");
+		using (var joe = Join("Joe")) {
+			GUI.Click("Start");
+			Engine.Frames(2);
+			Assert.Equal("Warehouse-DeathMatch", Application.loadedLevelName);
+			Assert.True(joe.Printed("Map load=> Warehouse-DeathMatch"));
+		}
+	}
+
+	[Fact]
+	public void FailedConnectionShowsWhyAndOkGoesBack() {
+		Menu();
+		GUI.Click("Join");
+		Assert.True(Peer.Until(() => Play.Shows("Failed To Connect")));
+		Assert.Contains("ConnectionFailed", GUI.Drawn.First(i => i.Window == "Failed To Connect" && i.Kind == "label").Text);
+		GUI.Click("OK...");
+		Engine.Frames(2);
+		Assert.True(Play.Shows("Multiplayer"));
+	}
+
+	[Fact]
+	public void J3_HostAnnouncesTheServerEverySecond() {
+		Menu();
+		using (var listen = new UdpClient()) {
+			listen.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+			listen.Client.Bind(new IPEndPoint(IPAddress.Any, MenuJoinGame.startup_port));
+			listen.JoinMulticastGroup(MenuJoinGame.group_address);
+			GUI.Click("Host");
+			Engine.Frame();
+			Assert.True(Peer.Until(() => listen.Available > 0, 3));
+			var from = new IPEndPoint(IPAddress.Any, 0);
+			Assert.Equal("GameServer", System.Text.Encoding.ASCII.GetString(listen.Receive(ref from)));
+			float first = Time.time;
+			Assert.True(Peer.Until(() => listen.Available > 0, 3));
+			Assert.InRange(Time.time - first, 0.8f, 1.2f);
+		}
+	}
+
+	[Fact]
+	public void J26_ServerMakesEveryPlayerOnEveryPeer() {
+		Host("Ann");
+		using (var joe = Join("Joe")) {
+			GameObject.Find("Lobby").networkView.RPC("LoadMap", RPCMode.AllBuffered, "Online", 0);
+			Engine.Frame();
+			var online = GameObject.Find("Players").GetComponent<PosRotNew>();
+			Assert.True(Peer.Until(() => online.OnlinePlayerObject[1] != null && online.OnlinePlayerName[1] != null));
+			Assert.Equal(new[] { "Ann", "Joe" }, online.OnlinePlayerName.Take(2));
+			Assert.Equal("1", online.OnlinePlayerData[1].ToString());
+			Assert.Equal(new[] { 0, 1 }, online.OnlinePlayerObject.Take(2).Select(p => p.GetComponent<AnimPosRotSycrozine>().MyID));
+			Assert.Equal(2, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "OnlinePlayer(Clone)"));
+			Assert.False(joe.Printed("RPC call failed", 0.5f));
+		}
+	}
+}
