@@ -384,10 +384,15 @@ namespace UnityEngine {
 			return done;
 		}
 
-		/// <summary>How far box can go along axis a (sign of m) before entering solid; infinite when it never does.</summary>
+		/// <summary>
+		/// How far box can go along axis a (sign of m) before entering solid; infinite when it never does.
+		/// A box sunk into a face with its centre still outside (a turning box grows) goes no deeper.
+		/// </summary>
 		static float Gap(Box box, Box solid, int a, float m) {
 			if (!box.Overlaps(solid, Eps, a)) return float.PositiveInfinity;
 			float gap = m > 0 ? solid.Lo(a) - box.Hi(a) : box.Lo(a) - solid.Hi(a);
+			float centre = (box.Lo(a) + box.Hi(a)) * 0.5f;
+			if (gap < -Eps && (m > 0 ? centre <= solid.Lo(a) : centre >= solid.Hi(a))) return 0;
 			return gap < -Eps ? float.PositiveInfinity : Mathf.Max(gap, 0);
 		}
 
