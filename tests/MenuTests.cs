@@ -5,8 +5,8 @@ using Xunit;
 
 public class MenuTests {
 	static void Menu() {
+		Play.RequirePrivateNetwork();
 		Levels.Start(1024, 768, Path.GetTempFileName());
-		GameObject.Find("Menu").GetComponent<MultipalyerConfig>().BroadCastHere = false; // TEMP until runs are in the namespace
 		Engine.Frame();
 	}
 

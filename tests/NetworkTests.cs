@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,7 @@ using Xunit;
 /// <summary>Two game processes: this one, and the example host as a second peer. The lobby announces itself by multicast, so these run only inside the private network namespace that .ci/run sets up.</summary>
 public class NetworkTests {
 	static void Menu() {
-		Assert.True(NetworkInterface.GetAllNetworkInterfaces().All(n => n.NetworkInterfaceType == NetworkInterfaceType.Loopback), "run inside the private network namespace (.ci/run)");
+		Play.RequirePrivateNetwork();
 		Levels.Start(1024, 768, Path.GetTempFileName());
 		Engine.Frame();
 		GUI.Click("Multiplayer");

@@ -35,6 +35,11 @@ static class Play {
 		Engine.Frame();
 	}
 
+	/// <summary>Hosting announces the lobby by multicast: only inside the private network namespace that .ci/run sets up.</summary>
+	public static void RequirePrivateNetwork() {
+		Xunit.Assert.True(System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().All(n => n.NetworkInterfaceType == System.Net.NetworkInformation.NetworkInterfaceType.Loopback), "run inside the private network namespace (.ci/run)");
+	}
+
 	public static bool Shows(string text) { return GUI.Drawn.Any(i => i.Text == text); }
 	public static bool Logged(string line) { return Engine.Log.Contains(line); }
 }
