@@ -223,7 +223,8 @@ namespace UnityEngine {
 		static void RunCoroutines() {
 			foreach (var co in coroutines.ToArray()) {
 				if (co.done || co.owner.destroyed || co.stepFrame == Time.frameCount) continue;
-				if (co.waitingFor != null ? !co.waitingFor.done : co.resumeAt > Time.time + Slack) continue;
+				// A wait is over once the clock has passed its end, as on the engine's uneven frames.
+				if (co.waitingFor != null ? !co.waitingFor.done : co.resumeAt >= Time.time) continue;
 				Step(co);
 			}
 			coroutines.RemoveAll(co => co.done || co.owner.destroyed);
@@ -435,18 +436,19 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float time { get; private set; }
+		static double clock;
+		public static float time { get { return (float)clock; } }
 		public static float deltaTime { get; internal set; }
 		public static float timeScale { get; set; } = 1;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 
-		internal static void Reset() { time = 0; deltaTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; realtimeSinceStartup = 0; }
+		internal static void Reset() { clock = 0; deltaTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; realtimeSinceStartup = 0; }
 		internal static void BeginFrame(float frame) {
 			frameCount++;
 			deltaTime = frame * timeScale;
-			time += deltaTime;
+			clock += deltaTime;
 			realtimeSinceStartup += frame;
 		}
 	}

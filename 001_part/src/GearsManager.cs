@@ -244,8 +244,6 @@ public class GearsManager : MonoBehaviour {
 		}
 		if (Input.GetButtonDown("Use")) {
 			
-			// Pressing Use also switches weapons before the pickup ray is cast.
-			StartCoroutine(MobileChangeWeapon());
 			Vector3 origin = RayStart.transform.position; 
 			RaycastHit hit;
 			Vector3 direction = gameObject.transform.TransformDirection(new Vector3 (0, 0, 1));
@@ -269,6 +267,9 @@ public class GearsManager : MonoBehaviour {
 						gearUsedID[GearUsing] = PointGearID;
 						
 						gear[GearUsing] = totalgearID[PointGearID];
+						// The taken weapon is the one held now, and the others' avatar shows it.
+						GearUsingID = PointGearID;
+						NetworkWeaponSycronize();
 						
 						// Clear is sent only after the slot holds the new weapon.
 						hit.transform.SendMessage("Clear");
