@@ -96,7 +96,8 @@ public static partial class Match {
 
 		move.MouseX = body; move.MouseY = pivot; move.PlayerHead = head; move.MainCamera = cam; move.NetWorkManager = manager;
 		move.playerWeapons = weapons; move.RuningAnim = runPose; move.WeaponFallAnim = fallPose;
-		move.walkspeed = 3; move.runspeed = 6; move.crouchHight = 0; move.fallspeed = -4; move.FallDamagedSpeed = -12;
+		// A jump lands at a fall speed of 2 × jumpspeed (12), so damage starts only past that.
+		move.walkspeed = 3; move.runspeed = 6; move.crouchHight = 0; move.fallspeed = -4; move.FallDamagedSpeed = -15;
 		move.drop = new[] { Clip("Drop") }; move.FallEffect = Clip("Fall");
 		move.concrete = Steps("Concrete"); move.wood = Steps("Wood"); move.metal = Steps("Metal"); move.dirt = Steps("Dirt"); move.snow = Steps("Snow");
 

@@ -281,7 +281,7 @@ public class CharactorControlerNew : MonoBehaviour
 			if(GroundedDetecter.Ground && Time.time > LeftGroundedTime && Time.time > JumpLeftGroundTime + 0.3f) Jumping = false;
 
 			//--------------------------------FALLING SPEED--------------------------------
-			if(controller.velocity.y < FallDamagedSpeed)
+			if(controller.velocity.y < FallDamagedSpeed && !controller.isGrounded)
 			{
 				fallDamage = true;
 			}

@@ -341,7 +341,7 @@ public class MobileInput : MonoBehaviour
 				{
 					if(TouchIDIndex[i.fingerId]==1 || TouchIDIndex[i.fingerId]==10 || TouchIDIndex[i.fingerId]==11)
 					{
-						ray = (object)MainCamera.ScreenPointToRay(Input.GetTouch(i.fingerId).position);
+						ray = (object)MainCamera.ScreenPointToRay(i.position);
 						if (Physics.Raycast((Ray)ray, out selected, 600, Masking) ) 
 						{
 							RotateToNew=true;

@@ -123,7 +123,7 @@ public class RifleScript : MonoBehaviour {
 					StartCoroutine(Reload());
 				
 			}
-		}
+		}else Shooting = false;
 		
 		}
 	}
