@@ -42,6 +42,7 @@ namespace UnityEngine {
 			objects.Clear(); coroutines.Clear(); timers.Clear(); destroys.Clear(); levels.Clear(); Log.Clear();
 			pendingLevel = -1; loading = false; fixedClock = 0; QuitRequested = false;
 			Time.Reset();
+			Random.seed = 0;
 			Input.Reset();
 			GUI.Reset();
 			Network.Reset();
