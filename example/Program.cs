@@ -54,8 +54,8 @@ static class Program {
 		switch (verb) {
 			case "": break;
 			case "frames": waitFrames = words.Length > 0 ? int.Parse(words[0]) : 1; break;
-			case "click": Click(rest); Frame(); break;
-			case "type": Type(rest); Frame(); break;
+			case "click": Click(rest); Frame(); if (!GUI.LastClickHit) Console.WriteLine("? no such button: " + rest); break;
+			case "type": Type(rest); Frame(); if (!GUI.LastTypeHit) Console.WriteLine("? no such field: " + rest); break;
 			case "key": Input.Hold(rest); Frame(); Input.Release(rest); Frame(); break;
 			case "hold": Input.Hold(rest); break;
 			case "release": Input.Release(rest); break;

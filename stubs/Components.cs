@@ -75,7 +75,6 @@ namespace UnityEngine {
 		public WrapMode wrapMode { get { return wrap; } set { Sync(); wrap = value; } }
 		public float speed { get { Sync(); return spd; } set { Sync(); spd = value; } }
 		public float time { get { Sync(); return t; } set { Sync(); t = value; } }
-		public float normalizedTime { get { return length == 0 ? 0 : time / length; } set { time = value * length; } }
 		public bool enabled { get { Sync(); return on; } set { Sync(); on = value; stopAt = -1; } }
 
 		WrapMode Mode() {
@@ -108,7 +107,6 @@ namespace UnityEngine {
 		/// <summary>The default clip, played by Play().</summary>
 		public AnimationClip clip;
 		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 		// The clips the host gave (AddClip), kept so Instantiate copies them; the states are this copy's own.
 		[SerializeField] List<AnimationClip> clipList = new List<AnimationClip>();
 		[SerializeField] List<string> clipNames = new List<string>();
@@ -130,8 +128,6 @@ namespace UnityEngine {
 			return stateList;
 		}
 
-		/// <summary>Host: adds clips under their own names.</summary>
-		public void AddClips(params AnimationClip[] clips) { foreach (var c in clips) AddClip(c, c.name); }
 		public void AddClip(AnimationClip clip, string newName) {
 			var states = States();
 			int i = clipNames.IndexOf(newName);
@@ -139,19 +135,11 @@ namespace UnityEngine {
 			clipList.Add(clip); clipNames.Add(newName);
 			states.Add(new AnimationState(this, newName, clip));
 		}
-		public void RemoveClip(string clipName) {
-			int i = clipNames.IndexOf(clipName);
-			if (i < 0) return;
-			clipList.RemoveAt(i); clipNames.RemoveAt(i);
-			States().RemoveAll(s => s.name == clipName);
-		}
-		public int GetClipCount() { return States().Count; }
 
 		/// <summary>The state of that name, or null as in the engine.</summary>
 		public AnimationState this[string name] { get { return States().FirstOrDefault(s => s.name == name); } }
 
 		public bool isPlaying { get { return States().Any(s => s.enabled); } }
-		public bool IsPlaying(string name) { var s = this[name]; return s != null && s.enabled; }
 		/// <summary>Host: the name of the state playing (the last one started if it still plays), or null.</summary>
 		public string playing {
 			get {

@@ -15,7 +15,6 @@ namespace UnityEngine {
 	public sealed class RequireComponent : Attribute {
 		public Type m_Type0, m_Type1;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -50,17 +49,12 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, Vector3.zero, Quaternion.identity, false); }
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-		public static void DontDestroyOnLoad(Object target) {
-			var go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-		}
 	}
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
 		internal bool prefab;
-		internal bool keepOnLoad;
 		string objTag = "Untagged";
 
 		public GameObject() : this("New Game Object") {}
@@ -82,7 +76,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return this; } }
 		public string tag { get { return objTag; } set { objTag = value; } }
 		public int layer { get; set; }
-		public bool CompareTag(string tag) { return objTag == tag; }
 
 		/// <summary>Kept out of the scene: a prefab, or a child of one.</summary>
 		internal bool InScene { get { return !destroyed && !transform.root.gameObject.prefab; } }
@@ -121,7 +114,6 @@ namespace UnityEngine {
 			foreach (var c in components) if (c.GetType().Name == type && !c.destroyed) return c;
 			return null;
 		}
-		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 		public Component GetComponentInChildren(Type type) {
 			if (!activeInHierarchy) return null;
 			var c = GetComponent(type);
@@ -187,7 +179,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return owner; } }
 		public Transform transform { get { return owner.transform; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
-		public bool CompareTag(string tag) { return owner.CompareTag(tag); }
 
 		public Rigidbody rigidbody { get { return owner.rigidbody; } }
 		public Collider collider { get { return owner.collider; } }
@@ -204,7 +195,6 @@ namespace UnityEngine {
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
@@ -221,25 +211,12 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value) {
-			var routine = Messages.Call(this, methodName, value == null ? new object[0] : new[] { value }, null, false) as IEnumerator;
-			return routine == null ? null : Engine.StartCoroutine(this, routine);
-		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
-
-		public void Invoke(string methodName, float time) { Engine.AddTimer(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddTimer(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.CancelTimers(this, null); }
-		public void CancelInvoke(string methodName) { Engine.CancelTimers(this, methodName); }
-		public bool IsInvoking(string methodName) { return Engine.HasTimer(this, methodName); }
 	}
 
 	public class YieldInstruction {}
@@ -249,13 +226,10 @@ namespace UnityEngine {
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction {}
-	public sealed class WaitForEndOfFrame : YieldInstruction {}
 
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal string methodName;
 		internal float resumeAt;
 		internal int stepFrame;
 		internal Coroutine waitingFor;

@@ -57,7 +57,7 @@ namespace UnityEngine {
 		public static void LoadLevel(int index) {
 			if (index < 0 || index >= levels.Count) { Debug.LogError("Level couldn't be loaded because it has not been added to the build settings."); return; }
 			foreach (var go in objects.ToArray())
-				if (go.transform.parent == null && !go.transform.root.gameObject.keepOnLoad) DestroyNow(go);
+				if (go.transform.parent == null) DestroyNow(go);
 			Application.loadedLevel = index;
 			Application.loadedLevelName = levels[index].Key;
 			loading = true;
@@ -179,22 +179,11 @@ namespace UnityEngine {
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner, methodName = MethodOf(routine) };
+			var co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			Step(co);
 			if (!co.done) coroutines.Add(co);
 			return co;
-		}
-
-		static string MethodOf(IEnumerator routine) {
-			// The compiler names an iterator's class "<Method>d__N".
-			string n = routine.GetType().Name;
-			return n.StartsWith("<") ? n.Substring(1, n.IndexOf('>') - 1) : n;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName) {
-			foreach (var co in coroutines)
-				if (co.owner == owner && (methodName == null || co.methodName == methodName)) co.done = true;
 		}
 
 		static void Step(Coroutine co) {
@@ -234,10 +223,6 @@ namespace UnityEngine {
 		internal static void AddTimer(MonoBehaviour owner, string method, float delay, float repeat) {
 			timers.Add(new Timer { owner = owner, method = method, next = Time.time + delay, repeat = repeat });
 		}
-		internal static void CancelTimers(MonoBehaviour owner, string method) {
-			timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
-		}
-		internal static bool HasTimer(MonoBehaviour owner, string method) { return timers.Any(t => t.owner == owner && t.method == method); }
 
 		static void RunTimers() {
 			foreach (var t in timers.ToArray()) {
@@ -537,7 +522,6 @@ namespace UnityEngine {
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static void DeleteAll() { Values().Clear(); if (path != null) System.IO.File.WriteAllText(path, ""); }
 		public static void Save() {}
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine {
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -90,9 +89,7 @@ namespace UnityEngine {
 		public static bool GetButton(string buttonName) { return GetKey(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return GetKeyDown(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return GetKeyUp(buttonName); }
-		public static bool GetMouseButton(int button) { return GetKey("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp("mouse " + button); }
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0; }
 	}
 }

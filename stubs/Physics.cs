@@ -229,7 +229,6 @@ namespace UnityEngine {
 		public void Stop() { Stop(false); }
 		public void Stop(bool stopUpdates) { stopped = true; velocity = Vector3.zero; }
 		public void Resume() { stopped = false; }
-		public float remainingDistance { get { return hasTarget ? Flat(target - transform.position).magnitude : 0; } }
 
 		static Vector3 Flat(Vector3 v) { return new Vector3(v.x, 0, v.z); }
 
@@ -247,7 +246,7 @@ namespace UnityEngine {
 	}
 
 	public static partial class Physics {
-		public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
+		public const int DefaultRaycastLayers = ~(1 << 2), AllLayers = ~0;
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
 		internal const float Eps = 1e-4f, Skin = 0.02f, Friction = 0.6f;
