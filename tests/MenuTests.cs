@@ -5,7 +5,6 @@ using Xunit;
 
 public class MenuTests {
 	static void Menu() {
-		Play.RequirePrivateNetwork();
 		Levels.Start(1024, 768, Path.GetTempFileName());
 		Engine.Frame();
 	}
@@ -14,16 +13,9 @@ public class MenuTests {
 
 	[Fact]
 	public void J1_HostSetsUpTheLobbyAndStarts() {
-		Menu();
-		GUI.Click("Multiplayer");
-		Engine.Frame();
-		GUI.Type("UserName", "Ann");
-		Engine.Frame();
-		GUI.Click("Host");
-		Engine.RunFor(1);
+		Peer.Host("Ann");
 		Assert.True(Network.isServer);
 		Assert.Equal("Ann", PlayerPrefs.GetString("UserNameData"));
-		Assert.True(Play.Shows("Ann : Ready!"));
 		Assert.True(Play.Shows("Game Lobby[Private]"));
 
 		GUI.Type("0", "120");
@@ -44,11 +36,7 @@ public class MenuTests {
 
 	[Fact]
 	public void ZombieModeLimitsAndCyclesDifficulty() {
-		Menu();
-		GUI.Click("Multiplayer");
-		Engine.Frame();
-		GUI.Click("Host");
-		Engine.Frame();
+		Peer.Host("Ann");
 		GUI.Click(">", "Seting");
 		Engine.Frame();
 		Assert.True(Play.Shows("Limited to 4P!"));

@@ -15,27 +15,10 @@ public class NetworkTests {
 		Engine.Frame();
 	}
 
-	static void Host(string name) {
-		Menu();
-		GUI.Type("UserName", name);
-		Engine.Frame();
-		GUI.Click("Host");
-		Engine.Frame();
-	}
-
-	static Peer Join(string name) {
-		var peer = new Peer();
-		peer.Type("click Multiplayer");
-		peer.Type("type @UserName " + name);
-		peer.Type("click Join");
-		Assert.True(Peer.Until(() => Play.Shows(name + " : Ready!")));
-		return peer;
-	}
-
 	[Fact]
 	public void J2_ClientJoinsSeesTheLobbyAndQuits() {
-		Host("Ann");
-		using (var joe = Join("Joe")) {
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
 			Assert.True(joe.Shows("\"Ann   : Ready to Go!\""));
 			Assert.True(joe.Shows("\"Joe   : Ready to Go!\""));
 			GUI.Type("1", "2");
@@ -52,15 +35,15 @@ public class NetworkTests {
 
 	[Fact]
 	public void KickedOrLeftBehindTheClientGoesBackToTheMenu() {
-		Host("Ann");
-		using (var joe = Join("Joe")) {
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
 			GUI.Click("Kick it", "PlayerList");
 			Engine.Frame();
 			Assert.True(joe.Shows("button \"Multiplayer\""));
 			Assert.False(Play.Shows("Joe : Ready!"));
 		}
-		Host("Ann");
-		using (var joe = Join("Joe")) {
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
 			GUI.Click("Quit");
 			Engine.Frame();
 			Assert.True(joe.Shows("button \"Multiplayer\""));
@@ -69,8 +52,8 @@ public class NetworkTests {
 
 	[Fact]
 	public void StartLoadsTheMapOnEveryPeer() {
-		Host("Ann");
-		using (var joe = Join("Joe")) {
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
 			GUI.Click("Start");
 			Engine.Frames(2);
 			Assert.Equal("Warehouse-DeathMatch", Application.loadedLevelName);
@@ -109,8 +92,8 @@ public class NetworkTests {
 
 	[Fact]
 	public void J26_ServerMakesEveryPlayerOnEveryPeer() {
-		Host("Ann");
-		using (var joe = Join("Joe")) {
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
 			GameObject.Find("Lobby").networkView.RPC("LoadMap", RPCMode.AllBuffered, "Online", 0);
 			Engine.Frame();
 			var online = GameObject.Find("Players").GetComponent<PosRotNew>();

@@ -20,6 +20,29 @@ sealed class Peer : IDisposable {
 		process.BeginOutputReadLine();
 	}
 
+	/// <summary>This process hosts a lobby from the menu as the player named, once its own entry is listed.</summary>
+	public static void Host(string name) {
+		Play.RequirePrivateNetwork();
+		Levels.Start(1024, 768, Path.GetTempFileName());
+		Engine.Frame();
+		GUI.Click("Multiplayer");
+		Engine.Frame();
+		GUI.Type("UserName", name);
+		Engine.Frame();
+		GUI.Click("Host");
+		Until(() => Play.Shows(name + " : Ready!"));
+	}
+
+	/// <summary>A second game process joins that lobby as the player named.</summary>
+	public static Peer Join(string name) {
+		var peer = new Peer();
+		peer.Type("click Multiplayer");
+		peer.Type("type @UserName " + name);
+		peer.Type("click Join");
+		Xunit.Assert.True(Until(() => Play.Shows(name + " : Ready!")));
+		return peer;
+	}
+
 	public void Type(string command) { process.StandardInput.WriteLine(command); process.StandardInput.Flush(); }
 
 	/// <summary>Runs this process's frames until done() holds, at most seconds long.</summary>

@@ -150,20 +150,8 @@ public class WeaponTests {
 	[Fact]
 	public void J11_SwitchingAndPickingUpWeapons() {
 		// Ann hosts from the lobby, Joe joins from a second game process and Ann starts the match.
-		Play.RequirePrivateNetwork();
-		Levels.Start(1024, 768, Path.GetTempFileName());
-		Engine.Frame();
-		GUI.Click("Multiplayer");
-		Engine.Frame();
-		GUI.Type("UserName", "Ann");
-		Engine.Frame();
-		GUI.Click("Host");
-		Engine.RunFor(1);
-		using (var joe = new Peer()) {
-			joe.Type("click Multiplayer");
-			joe.Type("type @UserName Joe");
-			joe.Type("click Join");
-			Assert.True(Peer.Until(() => Play.Shows("Joe : Ready!")));
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
 			GUI.Click("Start");
 			Engine.Frames(2);
 			net = GameObject.FindWithTag("NetWorkManager").GetComponent<Server_PosRotMapAnim>();
