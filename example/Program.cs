@@ -92,9 +92,9 @@ static class Program {
 		else GUI.Click(rest, null, occurrence);
 	}
 
-	/// <summary>"[@NAME | #N] TEXT": into the named field, the N-th field (from 1), or the first one.</summary>
+	/// <summary>"[@NAME | #N] TEXT": into the named field, the N-th field (from 1), or the focused one, else the first.</summary>
 	static void Type(string rest) {
-		string field = "0";
+		string field = GUI.Focused ?? "0";
 		if (rest.StartsWith("@") || rest.StartsWith("#")) {
 			int space = rest.IndexOf(' ');
 			string target = space < 0 ? rest.Substring(1) : rest.Substring(1, space - 1);

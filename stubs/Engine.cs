@@ -395,10 +395,6 @@ namespace UnityEngine {
 			return result;
 		}
 
-		public static object Call(object target, string name, object[] args, object info, bool runCoroutine) {
-			return TryCall(target, name, args, info, runCoroutine, out _);
-		}
-
 		static bool Fits(ParameterInfo[] ps, object[] args, int count) {
 			for (int i = 0; i < count; i++) {
 				var pt = ps[i].ParameterType;
@@ -428,14 +424,12 @@ namespace UnityEngine {
 		public static float timeScale { get; set; } = 1;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
 
-		internal static void Reset() { clock = 0; deltaTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; realtimeSinceStartup = 0; }
+		internal static void Reset() { clock = 0; deltaTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; }
 		internal static void BeginFrame(float frame) {
 			frameCount++;
 			deltaTime = frame * timeScale;
 			clock += deltaTime;
-			realtimeSinceStartup += frame;
 		}
 	}
 
@@ -472,7 +466,6 @@ namespace UnityEngine {
 	public static class Random {
 		static System.Random generator = new System.Random(0);
 		public static int seed { set { generator = new System.Random(value); } }
-		public static float value { get { return (float)generator.NextDouble(); } }
 		/// <summary>The int overload leaves out max; the float one may return it.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }

@@ -78,7 +78,8 @@ namespace UnityEngine {
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		/// <summary>Null stands for the engine's built-in skin.</summary>
 		public static GUISkin skin { get; set; }
-		internal static string Focused { get; private set; }
+		/// <summary>The control FocusControl named last: where typing goes.</summary>
+		public static string Focused { get; private set; }
 
 		/// <summary>What the last complete OnGUI pass drew, in drawing order.</summary>
 		public static IReadOnlyList<Item> Drawn { get { return drawn; } }
