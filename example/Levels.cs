@@ -1,12 +1,13 @@
 // The levels the scripts load, built in code as the scenes would hold them: level 0 is the menu,
 // "StartMenuScene"; each match level is named "Map-Mode", as the lobby and practice screens build
-// the name. Art that is missing is a blank placeholder.
+// the name; "Tutorial", which the menu loads; "Test", for the scripts no menu or match uses, which
+// the host opens as the editor opens a scene. Art that is missing is a blank placeholder.
 using System;
 using System.Linq;
 using UnityEngine;
 
 public static class Levels {
-	public static readonly string[] ModeNames = { "DeathMatch", "Zombie", "Collection" };
+	public static readonly string[] ModeNames = { "DeathMatch", "Zombie", "Collection", "Online" };
 	public static readonly string[] DeathMatchMaps = { "Warehouse", "Harbor" };
 	public static readonly string[] ZombieMaps = { "Warehouse", "Harbor" };
 	public static readonly string[] CollectionMaps = { "Warehouse" };
@@ -22,7 +23,10 @@ public static class Levels {
 		foreach (var map in DeathMatchMaps) Engine.AddLevel(map + "-DeathMatch", () => Match.Build(map, "DeathMatch"));
 		foreach (var map in ZombieMaps) Engine.AddLevel(map + "-Zombie", () => Match.Build(map, "Zombie"));
 		foreach (var map in CollectionMaps) Engine.AddLevel(map + "-Collection", () => Match.Build(map, "Collection"));
-		Engine.AddLevel("Online", Online);
+		// The lobby lists no maps for the Online mode: Start names its level after the map shown last, the collection mode's.
+		foreach (var map in CollectionMaps) Engine.AddLevel(map + "-Online", Online);
+		Engine.AddLevel("Tutorial", Tutorial);
+		Engine.AddLevel("Test", Test);
 		Engine.LoadLevel(0);
 	}
 
@@ -59,6 +63,7 @@ public static class Levels {
 		music.AddComponent<AudioSource>();
 		music.AddComponent<random>().Songs = new[] { Clip("Song1", 120), Clip("Song2", 150) };
 		Make("Preload", null, "Preload");
+		Make("CacheCleaner").AddComponent<CacheCleaner>();
 
 		var menu = Make("Menu");
 		var basic = menu.AddComponent<MenuBasic>();
@@ -131,6 +136,60 @@ public static class Levels {
 		online.PlayerPrefab.AddComponent<AnimPosRotSycrozine>();
 		online.OnlinePlayerObject = new GameObject[64];
 		online.OnlinePlayerData = new NetworkPlayer[64];
+	}
+
+	/// <summary>The tutorial's overlay with a trigger point that hides it and moves the player on, and the exit back to the menu.</summary>
+	static void Tutorial() {
+		var ground = Make("Ground", null, "Concrete");
+		ground.transform.position = new Vector3(0, -0.5f, 20);
+		ground.AddComponent<BoxCollider>().size = new Vector3(20, 1, 60);
+		var tutorial = Make("Tutorial");
+		tutorial.AddComponent<TutorialGUI>().TutorialTexture = Blank("Instructions");
+		var next = Make("NextPoint", tutorial.transform);
+		next.transform.position = new Vector3(0, 0, 30);
+		var point = Make("TriggerPoint", tutorial.transform);
+		point.transform.position = new Vector3(0, 1, 5);
+		point.AddComponent<trigger>().NextPoint = next.transform;
+		var exit = Make("Exit", tutorial.transform);
+		exit.transform.position = new Vector3(0, 1, 35);
+		exit.AddComponent<TriggedChangeScence>();
+		foreach (var box in new[] { point, exit }) {
+			box.AddComponent<BoxCollider>().size = new Vector3(20, 2, 1);
+			box.collider.isTrigger = true;
+		}
+		Make("Preload", null, "Preload");
+		Match.Player(Make("PlayerRoot"));
+	}
+
+	/// <summary>The scripts that no menu or match uses, each on an object as its own code expects.</summary>
+	static void Test() {
+		Make("Ground").AddComponent<BoxCollider>().size = new Vector3(50, 1, 50);
+		var target = Make("Target");
+		target.transform.position = new Vector3(10, 5, 0);
+		var turret = Make("Turret").AddComponent<AutoTest>();
+		turret.LookAtPos = target.transform;
+		turret.Obj1 = Make("Barrel", turret.transform).transform;
+		var walker = Make("Walker");
+		walker.AddComponent<NavMeshAgent>();
+		walker.AddComponent<TestNavMesh>().Target = target.transform;
+		Make("Timer").AddComponent<FuckingTest>();
+		Make("Blood").AddComponent<DeadPlayerSc>().BloodTexture = Blank("Blood");
+		Make("Splash").AddComponent<ShowTexture>().textureToShow = (Texture2D)Blank("Splash");
+		Make("DeadCamera").AddComponent<Deadcam>();
+		var pad = Make("BouncePad");
+		pad.transform.position = new Vector3(-5, 1, 0);
+		pad.AddComponent<BoxCollider>().isTrigger = true;
+		pad.AddComponent<AudioSource>();
+		pad.AddComponent<BumpRigid>().Bouncing = Clip("Boing");
+		var body = Make("Body", null, "Player");
+		body.transform.position = new Vector3(-5, 4, 0);
+		body.AddComponent<BoxCollider>();
+		body.AddComponent<Rigidbody>();
+		Make("Gone").AddComponent<Destroy>();
+		var wall = Make("Wall");
+		wall.transform.position = new Vector3(0, 2, 10);
+		wall.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
+		Make("BulletHole").AddComponent<BulletHoleDestroy>();
 	}
 
 	/// <summary>The weapon models shown on the equipment screen: slot 0 is empty, weapon i is slot i + 1.</summary>

@@ -23,6 +23,10 @@ public static partial class Match {
 		Ground(half);
 		var explosion = Engine.Prefab(Make("Explosion"));
 		explosion.AddComponent<DestroyAfter>().destroyAfter = 2;
+		var effect = Engine.Prefab(Make("ExplosionEffect"));
+		effect.AddComponent<ParticleEmitter>();
+		effect.AddComponent<DestroyAfter>().destroyAfter = 3;
+		explosion.AddComponent<CreateExplodeEffect>().Explosion = effect;
 
 		var manager = Make("NetWorkManager", null, "NetWorkManager");
 		var net = manager.AddComponent<Server_PosRotMapAnim>();
@@ -64,42 +68,14 @@ public static partial class Match {
 		var root = Make("PlayerRoot");
 		root.AddComponent<CurrectPlayerDie>();
 		root.AddComponent<OnlineName>();
-		var body = Child("Player", root, "Player");
-		body.transform.position = new Vector3(0, 1.05f, 0);
-		body.AddComponent<CharacterController>().radius = 0.4f;
-		var move = body.AddComponent<CharactorControlerNew>();
+		var move = Player(root);
+		var body = move.gameObject;
 		var mobile = body.AddComponent<MobileInput>();
-		body.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
 		body.AddComponent<RicieveDamage>();
 		var bullet = body.AddComponent<Bullet_time>();
 		bullet.bulletsound = Clip("SlowDown"); bullet.bulletsounds = Clip("SpeedUp");
-		var feet = Child("Feet", body);
-		feet.transform.localPosition = new Vector3(0, -1, 0);
-		feet.AddComponent<GroundedDetecter>();
-		var head = Child("Head", body);
-		head.transform.localPosition = new Vector3(0, 0.6f, 0);
-		var pivot = Child("CameraPivot", head);
-		pivot.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
-		var cameraRoot = Child("CameraRoot", pivot, "MainCameraRoot");
-		Clips(cameraRoot, "FireRecoilOnCamera", "exploasion");
-		var cam = Child("Main Camera", cameraRoot, "MainCamera");
-		cam.AddComponent<Camera>();
-		cam.AddComponent<CameraSetRending>();
-		var weapons = Child("Weapons", cam);
-		Clips(weapons, "IdleAnim", "Walk", "Run");
-		var runPose = Child("RunPose", weapons);
-		Clips(runPose, "ToRun", "ToWalk");
-		var fallPose = Child("FallPose", runPose);
-		Clips(fallPose, "Fall");
-		var sway = Child("Sway", fallPose);
-		sway.AddComponent<MonementAnim>();
-
-		move.MouseX = body; move.MouseY = pivot; move.PlayerHead = head; move.MainCamera = cam; move.NetWorkManager = manager;
-		move.playerWeapons = weapons; move.RuningAnim = runPose; move.WeaponFallAnim = fallPose;
-		// A jump lands at a fall speed of 2 × jumpspeed (12), so damage starts only past that.
-		move.walkspeed = 3; move.runspeed = 6; move.crouchHight = 0; move.fallspeed = -4; move.FallDamagedSpeed = -15;
-		move.drop = new[] { Clip("Drop") }; move.FallEffect = Clip("Fall");
-		move.concrete = Steps("Concrete"); move.wood = Steps("Wood"); move.metal = Steps("Metal"); move.dirt = Steps("Dirt"); move.snow = Steps("Snow");
+		GameObject pivot = move.MouseY, cam = move.MainCamera, sway = move.WeaponFallAnim.transform.Find("Sway").gameObject;
+		move.NetWorkManager = manager;
 
 		var gears = Child("GearManager", sway, "GearManager");
 		gears.AddComponent<AudioSource>();
@@ -169,9 +145,47 @@ public static partial class Match {
 		if (mode == "Collection") Modes.Collection(map);
 	}
 
-	/// <summary>Floor quarters and walls, one surface tag each; four reborn points and the zombies' ResetPoint.</summary>
+	/// <summary>The local player's body under root, tagged Player: CharactorControlerNew moves it, MouseLook turns it and its camera pivot; the weapon poses under the camera.</summary>
+	public static CharactorControlerNew Player(GameObject root) {
+		var body = Child("Player", root, "Player");
+		body.transform.position = new Vector3(0, 1.05f, 0);
+		body.AddComponent<CharacterController>().radius = 0.4f;
+		var move = body.AddComponent<CharactorControlerNew>();
+		body.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
+		var feet = Child("Feet", body);
+		feet.transform.localPosition = new Vector3(0, -1, 0);
+		feet.AddComponent<GroundedDetecter>();
+		var head = Child("Head", body);
+		head.transform.localPosition = new Vector3(0, 0.6f, 0);
+		var pivot = Child("CameraPivot", head);
+		pivot.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
+		var cameraRoot = Child("CameraRoot", pivot, "MainCameraRoot");
+		Clips(cameraRoot, "FireRecoilOnCamera", "exploasion");
+		var cam = Child("Main Camera", cameraRoot, "MainCamera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<CameraSetRending>();
+		var weapons = Child("Weapons", cam);
+		Clips(weapons, "IdleAnim", "Walk", "Run");
+		var runPose = Child("RunPose", weapons);
+		Clips(runPose, "ToRun", "ToWalk");
+		var fallPose = Child("FallPose", runPose);
+		Clips(fallPose, "Fall");
+		var sway = Child("Sway", fallPose);
+		sway.AddComponent<MonementAnim>();
+
+		move.MouseX = body; move.MouseY = pivot; move.PlayerHead = head; move.MainCamera = cam;
+		move.playerWeapons = weapons; move.RuningAnim = runPose; move.WeaponFallAnim = fallPose;
+		// A jump lands at a fall speed of 2 × jumpspeed (12), so damage starts only past that.
+		move.walkspeed = 3; move.runspeed = 6; move.crouchHight = 0; move.fallspeed = -4; move.FallDamagedSpeed = -15;
+		move.drop = new[] { Clip("Drop") }; move.FallEffect = Clip("Fall");
+		move.concrete = Steps("Concrete"); move.wood = Steps("Wood"); move.metal = Steps("Metal"); move.dirt = Steps("Dirt"); move.snow = Steps("Snow");
+		return move;
+	}
+
+	/// <summary>Floor quarters and papered walls, one surface tag each; four reborn points and the zombies' ResetPoint; boxes up to a ledge.</summary>
 	static void Ground(float half) {
 		var tags = new[] { "Concrete", "Wood", "Metal", "Dirt" };
+		var wallpapers = new[] { Blank("Wallpaper1"), Blank("Wallpaper2") };
 		for (int i = 0; i < 4; i++) {
 			float x = (i % 2 * 2 - 1) * half / 2, z = (i / 2 * 2 - 1) * half / 2;
 			var floor = Make(tags[i] + "Floor", null, tags[i]);
@@ -180,9 +194,18 @@ public static partial class Match {
 			var wall = Make(tags[i] + "Wall", null, tags[i]);
 			wall.transform.position = i < 2 ? new Vector3(0, 2, (i * 2 - 1) * (half + 0.5f)) : new Vector3(((i - 2) * 2 - 1) * (half + 0.5f), 2, 0);
 			wall.AddComponent<BoxCollider>().size = i < 2 ? new Vector3(half * 2 + 2, 4, 1) : new Vector3(1, 4, half * 2 + 2);
+			wall.AddComponent<MeshRenderer>();
+			wall.AddComponent<RandomMat>().LWPTex = wallpapers;
 			Make("RebornPoint" + i, null, "RebornPoint").transform.position = new Vector3(x, 1.05f, z);
 		}
 		Make("ResetPoint").transform.position = new Vector3(0, 1.05f, 0);
+		// Along the north wall, each box 1.55 higher than the last (a jump rises 1.8), up to a ledge 13.95 high:
+		// falling from it passes FallDamagedSpeed.
+		for (int i = 0; i < 9; i++) {
+			var box = Make(i < 8 ? "Box" + i : "Ledge", null, "Wood");
+			box.transform.position = new Vector3(i * 2 - 8, 0.775f * (i + 1), half - 1);
+			box.AddComponent<BoxCollider>().size = new Vector3(2, 1.55f * (i + 1), 2);
+		}
 	}
 
 	/// <summary>A player's body as the others see it: root collider, hit box, muzzle with one model per weapon.</summary>

@@ -77,6 +77,11 @@ static class Program {
 				Frame();
 				break;
 			case "show": Console.Write(GUI.Show()); break;
+			case "load": Engine.LoadLevel(rest); Frame(); break;
+			case "objects":
+				foreach (Transform t in UnityEngine.Object.FindObjectsOfType(typeof(Transform)))
+					if (t.name.Contains(rest)) Console.WriteLine(t.name + " " + t.position + " " + t.eulerAngles);
+				break;
 			case "quit": Engine.QuitRequested = true; break;
 			default: Console.WriteLine("? " + line); break;
 		}

@@ -49,6 +49,10 @@ namespace UnityEngine {
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, Vector3.zero, Quaternion.identity, false); }
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
+		/// <summary>The components of that type on the scene's active objects.</summary>
+		public static Object[] FindObjectsOfType(Type type) {
+			return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+		}
 	}
 
 	public sealed class GameObject : Object {

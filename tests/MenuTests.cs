@@ -45,8 +45,6 @@ public class MenuTests {
 		Assert.Equal(0, ZombieSurvive.DifficultyModeSet);
 		GUI.Click(">", "Seting");
 		Engine.Frame();
-		GUI.Click(">", "Seting");
-		Engine.Frame();
 		Assert.True(Play.Shows("Collection"));
 		Assert.True(Play.Shows("NO BOT!!"));
 		GUI.Click("Quit");

@@ -108,6 +108,18 @@ public class MovementTests : IDisposable {
 		Input.SetAxis("Mouse X", 0); Input.SetAxis("Mouse Y", 0);
 		Engine.RunFor(1);
 		Assert.True(sway.localPosition.magnitude < 0.001f);
+
+		// Jumping up the boxes by the north wall to the ledge; walking off it hurts, once.
+		Put(-10.5f, 19);
+		body.transform.rotation = Quaternion.Euler(0, 90, 0);
+		Input.Hold("MoveFoward"); Input.Hold("Jump");
+		for (int f = 0; f < 900 && !(body.transform.position.x > 7.5f && GroundedDetecter.Ground); f++) Engine.Frame();
+		Input.Release("MoveFoward"); Input.Release("Jump");
+		Engine.RunFor(1);
+		Assert.Equal(13.95f + 1, body.transform.position.y, 1);
+		float hurt = Fall(0.6f);
+		Assert.True(hurt > 0);
+		Assert.Equal(move.fallDamageValue * move.TheFallSpeed, hurt, 3);
 	}
 
 	[Fact]
@@ -125,12 +137,11 @@ public class MovementTests : IDisposable {
 		Assert.Equal(Actions.RUNNING, state);
 	}
 
-	/// <summary>Walks off a ledge of this height; the health lost once landed.</summary>
-	float Fall(float height) {
+	/// <summary>Steps right for some seconds, off a ledge or from thin air; the health lost once landed.</summary>
+	float Fall(float seconds) {
 		float health = net.PlayersHealth[0];
-		Put(-10, -10, 1 + height);
 		body.audio.Played.Clear();
-		Hold(1f / 60, out _, "MoveLeft");
+		Hold(seconds, out _, "MoveRight");
 		Engine.RunFor(2.5f);
 		Assert.Equal(1, body.transform.position.y, 1);
 		Assert.Contains(body.audio.Played, c => c.name == "Drop");
@@ -138,13 +149,11 @@ public class MovementTests : IDisposable {
 	}
 
 	[Fact]
-	public void FallsHurtOnlyPastTheFallDamageSpeedAndOnce() {
+	public void FallsHurtOnlyPastTheFallDamageSpeed() {
 		Host();
-		Assert.Equal(0, Fall(9));
+		Put(-10, -10, 10);
+		Assert.Equal(0, Fall(1f / 60));
 		Assert.InRange(move.TheFallSpeed, move.FallDamagedSpeed, move.fallspeed);
-		float hurt = Fall(19.5f);
-		Assert.True(move.TheFallSpeed < move.FallDamagedSpeed);
-		Assert.Equal(move.fallDamageValue * move.TheFallSpeed, hurt, 3);
 	}
 
 	[Fact]

@@ -93,16 +93,22 @@ public class NetworkTests {
 	[Fact]
 	public void J26_ServerMakesEveryPlayerOnEveryPeer() {
 		Peer.Host("Ann");
-		using (var joe = Peer.Join("Joe")) {
-			GameObject.Find("Lobby").networkView.RPC("LoadMap", RPCMode.AllBuffered, "Online", 0);
-			Engine.Frame();
+		using (var joe = Peer.Join("Joe"))
+		using (var bob = Peer.Join("Bob")) {
+			for (int i = 0; i < 3; i++) { GUI.Click(">", "Seting"); Engine.Frame(); }
+			Assert.True(Play.Shows("Online"));
+			GUI.Click("Start");
+			Engine.Frames(2);
+			Assert.Equal("Warehouse-Online", Application.loadedLevelName);
 			var online = GameObject.Find("Players").GetComponent<PosRotNew>();
-			Assert.True(Peer.Until(() => online.OnlinePlayerObject[1] != null && online.OnlinePlayerName[1] != null));
-			Assert.Equal(new[] { "Ann", "Joe" }, online.OnlinePlayerName.Take(2));
-			Assert.Equal("1", online.OnlinePlayerData[1].ToString());
-			Assert.Equal(new[] { 0, 1 }, online.OnlinePlayerObject.Take(2).Select(p => p.GetComponent<AnimPosRotSycrozine>().MyID));
-			Assert.Equal(2, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "OnlinePlayer(Clone)"));
-			Assert.False(joe.Printed("RPC call failed", 0.5f));
+			Assert.True(Peer.Until(() => online.OnlinePlayerObject.Take(3).All(p => p != null) && online.OnlinePlayerName.Take(3).All(n => n != null)));
+			Assert.Equal(new[] { "Ann", "Joe", "Bob" }, online.OnlinePlayerName.Take(3));
+			Assert.Equal(new[] { 0, 1, 2 }, online.OnlinePlayerObject.Take(3).Select(p => p.GetComponent<AnimPosRotSycrozine>().MyID));
+			Assert.Equal(3, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "OnlinePlayer(Clone)"));
+			foreach (var peer in new[] { joe, bob }) {
+				Assert.Equal(3, peer.Objects("OnlinePlayer(Clone)", 3));
+				Assert.False(peer.Printed("RPC call failed", 0.1f));
+			}
 		}
 	}
 }

@@ -59,6 +59,20 @@ sealed class Peer : IDisposable {
 	/// <summary>True once the other process prints a line containing text.</summary>
 	public bool Printed(string text, float seconds = 10) { return Until(() => { lock (lines) return lines.Any(l => l.Contains(text)); }, seconds); }
 
+	/// <summary>How many active objects of that name the other process lists (its objects command), asked again until expected, at most 10 s.</summary>
+	public int Objects(string name, int expected) {
+		int count = 0;
+		Until(() => {
+			int from;
+			lock (lines) from = lines.Count;
+			Type("objects " + name);
+			Until(() => false, 0.3f);
+			lock (lines) count = lines.Skip(from).Count(l => l.StartsWith(name + " "));
+			return count == expected;
+		});
+		return count;
+	}
+
 	/// <summary>True once the other process's screen shows an item whose line contains text.</summary>
 	public bool Shows(string text, float seconds = 10) {
 		int seen = 0;

@@ -61,8 +61,7 @@ public class SpecialTests {
 		Host(1);
 		Engine.RunFor(1);
 		var gears = GameObject.FindWithTag("GearManager").GetComponent<GearsManager>();
-		var bot = net.BotPlayer[1];
-		bot.transform.position = Ahead(8.9f);
+		StandStill(Ahead(8.9f));
 		float thrown = PressSpecial();
 		var first = All("GrenadeServer(Clone)").Single();
 		var fuse = first.GetComponent<GrenadeExplode>().DelayTime;
@@ -84,6 +83,11 @@ public class SpecialTests {
 		Assert.True(Vector3.Distance(first.transform.position, second.transform.position) > gap);
 		Engine.RunFor(2.5f);
 		Assert.True(first == null);
+		// Each explosion's own effect (CreateExplodeEffect) outlives it by a second.
+		Assert.Empty(All("Explosion(Clone)"));
+		Assert.Equal(2, All("ExplosionEffect(Clone)").Length);
+		Engine.RunFor(0.5f);
+		Assert.Single(All("ExplosionEffect(Clone)"));
 	}
 
 	[Fact]

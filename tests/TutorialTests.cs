@@ -1,45 +1,17 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests {
-	TutorialGUI tutorial;
-	CharacterController player;
-	bool menuBuilt;
-
-	void Tutorial() {
-		Play.Level(() => {
-			Play.Add<BoxCollider>("Ground").transform.localScale = new Vector3(100, 1, 100);
-			tutorial = Play.Add<TutorialGUI>("Tutorial");
-			tutorial.TutorialTexture = new Texture2D(1280, 720) { name = "Instructions" };
-			var point = Play.Make("Point", tutorial.transform);
-			point.transform.position = new Vector3(0, 0.5f, 30);
-			var hide = Play.Add<trigger>("Hide", tutorial.transform);
-			hide.NextPoint = point.transform;
-			var box = hide.gameObject.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.transform.position = new Vector3(0, 1.5f, 5);
-			var exit = Play.Add<BoxCollider>("Exit", tutorial.transform);
-			exit.isTrigger = true;
-			exit.transform.position = new Vector3(0, 1.5f, 35);
-			exit.gameObject.AddComponent<TriggedChangeScence>();
-			Play.Make("Preload").tag = "Preload";
-			player = Play.Add<CharacterController>("Player");
-			player.tag = "Player";
-			player.transform.position = new Vector3(0, 1.6f, 0);
-		}, ("StartMenuScene", () => menuBuilt = true));
-	}
-
-	void WalkUntil(System.Func<bool> arrived) {
-		for (int step = 0; step < 100 && !arrived(); step++) {
-			player.Move(new Vector3(0, -0.05f, 0.1f));
-			Engine.Frame();
-		}
-	}
-
 	[Fact]
 	public void J23_TutorialOverlayTriggersAndExit() {
-		Tutorial();
+		Levels.Start(1024, 768, Path.GetTempFileName());
 		Engine.Frame();
+		GUI.Click("Tutorial");
+		Engine.Frames(2);
+		Assert.Equal("Tutorial", Application.loadedLevelName);
+		var tutorial = GameObject.Find("Tutorial").GetComponent<TutorialGUI>();
+		var player = GameObject.FindWithTag("Player").transform;
 		Assert.True(Play.Shows("Instructions"));
 		Assert.True(Play.Shows("(Tap To Hide The Instruction)"));
 
@@ -50,17 +22,16 @@ public class TutorialTests {
 		Engine.Frame();
 		Assert.True(tutorial.DisplayBool);
 
-		WalkUntil(() => !tutorial.enabled);
-		Assert.False(tutorial.enabled);
+		Input.Hold("MoveFoward");
+		for (int f = 0; f < 600 && tutorial.enabled; f++) Engine.Frame();
 		Assert.False(tutorial.DisplayBool);
-		Assert.Equal(new Vector3(0, 2.5f, 30), player.transform.position);
+		Assert.Equal(new Vector3(0, 2, 30), player.position);
 		Engine.Frame();
 		Assert.False(Play.Shows("Instructions"));
 
-		WalkUntil(() => Play.Logged("PPD"));
-		Assert.False(menuBuilt);
+		for (int f = 0; f < 600 && !Play.Logged("PPD"); f++) Engine.Frame();
+		Assert.Equal("Tutorial", Application.loadedLevelName);
 		Engine.RunFor(0.3f);
-		Assert.True(menuBuilt);
 		Assert.Equal("StartMenuScene", Application.loadedLevelName);
 	}
 }

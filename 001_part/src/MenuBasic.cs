@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The main menu that every screen returns to. Each button opens its screen and hides the menu;
-/// Multiplayer opens the MultipalyerConfig panel on this same object instead.
+/// Multiplayer opens the MultipalyerConfig panel on this same object instead, and Tutorial loads
+/// the tutorial level, whose exit loads this menu again.
 /// </summary>
 [System.Serializable]
 public class MenuBasic : MonoBehaviour {
@@ -49,6 +50,9 @@ public class MenuBasic : MonoBehaviour {
 				ControlsObj.active = true;
 				if (ThreeDBackGround) ThreeDBackGround.active = false;
 				gameObject.active = false;
+			}
+			if (GUI.Button(new Rect(40, 660, 300, 90), "Tutorial")) {
+				Application.LoadLevel("Tutorial");
 			}
 		}
 	}
