@@ -142,7 +142,8 @@ public static partial class Match {
 		sky.fadeOutTexture = (Texture2D)Blank("Fade"); sky.CoolTime = 30;
 
 		mobile.cameraPivot = pivot.transform; mobile.Masking = ShotMask | BodyMask;
-		mobile.SpecialWeaponManage = PlayerPrefs.GetInt("SpecialGear") == 1 ? root : gears;
+		root.AddComponent<SpecialWeaponManage>().SpecialGear = new[] { gears, root };
+		mobile.SpecialWeaponManage = root;
 		mobile.FireButtom = buttons[0]; mobile.AimingButtom = buttons[1]; mobile.jumpButton = buttons[2]; mobile.RunButton = buttons[3];
 		mobile.CrouchButtom = buttons[4]; mobile.Reload = buttons[5]; mobile.WeaponImage = buttons[6]; mobile.SpecialWeaponButtom = buttons[7];
 		mobile.moveOutline = Touch("MoveOutline", touch.transform, new Rect(-100, -100, 200, 200));
@@ -152,6 +153,8 @@ public static partial class Match {
 		net.PlayerRoot = root; net.currentPlayer = body; net.SkyEyeObj = eye;
 		var chat = manager.AddComponent<ChattingSystem>();
 		chat.WelcomeText = "Welcome to " + map + "!"; chat.WelcomeText2 = "Press C to chat";
+		// The lines are laid 916 tall and the newest lowest: the window shows the last 300.
+		chat.scrollPosition = new Vector2(0, 616);
 		chat.objectWithScript1 = body; chat.objectWithScript2 = pivot; chat.objectWithScript3 = pivot; chat.GunManager = gears;
 
 		var miniMap = Make("MiniMap");
@@ -199,6 +202,8 @@ public static partial class Match {
 		avatar.AddComponent<ChangeChildrenLayer>();
 		var dead = Engine.Prefab(Make(name + "Dead"));
 		dead.AddComponent<DestroyAfter>().destroyAfter = 10;
+		dead.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.4f, 2);
+		dead.AddComponent<Rigidbody>();
 		avatar.AddComponent<Playdead>().DeadSoldier = dead;
 		var hit = Child("HitBox", avatar, "Enemy");
 		hit.layer = HitBoxLayer;
@@ -249,6 +254,8 @@ public static partial class Match {
 		blast.Mask = BodyMask; blast.Explosion = explosion; blast.Sound = Clip("GrenadeBlast"); blast.HitSound = Clip("GrenadeHit");
 		blast.PointLight = grenade.AddComponent<Light>();
 		blast.PointLight.enabled = false;
+		// Pushed once with ForceMode.Force: 500 throws a body near the blast at about 10 m/s.
+		blast.explosionPower = 500;
 		grenade.AddComponent<RotateGrenade>();
 		return grenade.AddComponent<Rigidbody>();
 	}

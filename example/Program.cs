@@ -12,13 +12,18 @@ static class Program {
 	static int Main(string[] args) {
 		int width = 1024, height = 768;
 		string prefs = "playerprefs.txt";
+		var platform = Application.platform;
 		for (int i = 0; i + 1 < args.Length; i += 2) {
 			if (args[i] == "--width") width = int.Parse(args[i + 1]);
 			else if (args[i] == "--height") height = int.Parse(args[i + 1]);
 			else if (args[i] == "--prefs") prefs = args[i + 1];
+			else if (args[i] == "--platform") platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
 		}
 		Engine.OnLog = Console.WriteLine;
 		Levels.Start(width, height, prefs);
+		Application.platform = platform;
+		// As the engine, each run draws other random numbers (the tests keep the reset's seed 0).
+		UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
 		var typed = new BlockingCollection<string>();
 		new Thread(() => { string read; while ((read = Console.ReadLine()) != null) typed.Add(read); typed.CompleteAdding(); }) { IsBackground = true }.Start();
 		var clock = Stopwatch.StartNew();

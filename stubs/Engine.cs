@@ -48,6 +48,7 @@ namespace UnityEngine {
 			Network.Reset();
 			Physics.Reset();
 			Application.loadedLevel = -1; Application.loadedLevelName = "";
+			Application.platform = RuntimePlatform.LinuxPlayer;
 		}
 
 		public static void AddLevel(string name, Action build) { levels.Add(new KeyValuePair<string, Action>(name, build)); }
@@ -433,9 +434,13 @@ namespace UnityEngine {
 		}
 	}
 
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+
 	public static class Application {
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
+		/// <summary>The platform the game runs on: a desktop player, unless the host sets a touch one (Android, IPhonePlayer).</summary>
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool isPlaying { get { return true; } }
 		/// <summary>The level is loaded at the end of this frame.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Input (keys, buttons, axes, mouse, touches): the host sets what is
-// held and where, and each frame the stand-in works out Down and Up from the change, as the engine does.
+// held and where, and each frame the stand-in works out Down and Up, and how far each touch moved, from the
+// change, as the engine does.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,7 +27,7 @@ namespace UnityEngine {
 		static readonly HashSet<string> held = new HashSet<string>(), wasHeld = new HashSet<string>();
 		static readonly HashSet<string> down = new HashSet<string>(), up = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static Touch[] touchList = new Touch[0];
+		static Touch[] touchList = new Touch[0], lastTouches = new Touch[0];
 
 		public static Vector3 mousePosition { get; set; }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
@@ -43,7 +44,7 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			held.Clear(); wasHeld.Clear(); down.Clear(); up.Clear(); axes.Clear();
-			touchList = new Touch[0];
+			touchList = lastTouches = new Touch[0];
 			mousePosition = Vector3.zero;
 		}
 
@@ -53,6 +54,12 @@ namespace UnityEngine {
 			foreach (var n in wasHeld) if (!held.Contains(n)) up.Add(n);
 			wasHeld.Clear();
 			wasHeld.UnionWith(held);
+			// A touch has moved by its position less the same finger's position the frame before; a new one not at all.
+			for (int i = 0; i < touchList.Length; i++) {
+				var last = lastTouches.Where(t => t.fingerId == touchList[i].fingerId && touchList[i].phase != TouchPhase.Began).ToArray();
+				touchList[i].deltaPosition = last.Length > 0 ? touchList[i].position - last[0].position : Vector2.zero;
+			}
+			lastTouches = touchList.ToArray();
 		}
 
 		static string Name(KeyCode key) {

@@ -37,9 +37,11 @@ public class MenuSceneryTests {
 		Engine.Frame();
 		Assert.True(soldier.Selected);
 		float before = soldier.transform.eulerAngles.y;
-		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(532, 384), deltaPosition = new Vector2(20, 0), phase = TouchPhase.Moved });
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(532, 384), phase = TouchPhase.Moved });
 		Engine.Frame();
-		Assert.Equal(before - 20 * 3 * Time.deltaTime, soldier.transform.eulerAngles.y, 2);
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(552, 384), phase = TouchPhase.Moved });
+		Engine.Frame();
+		Assert.Equal(before - 2 * 20 * 3 * Time.deltaTime, soldier.transform.eulerAngles.y, 2);
 		Input.SetTouches();
 		Engine.Frame();
 		Assert.False(soldier.Selected);
@@ -59,7 +61,7 @@ public class MenuSceneryTests {
 		Engine.Frame();
 		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(10, 10), phase = TouchPhase.Began });
 		Engine.Frame();
-		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(60, 10), deltaPosition = new Vector2(50, 0), phase = TouchPhase.Moved });
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(60, 10), phase = TouchPhase.Moved });
 		Engine.Frame();
 		Assert.False(soldier.Selected);
 		Assert.Equal(0, soldier.transform.eulerAngles.y, 3);

@@ -14,7 +14,6 @@ public class ModeTests {
 		PlayerPrefs.SetString("UserNameData", "Ann");
 		MenuJoinGame.TotalPlayer = 1; MenuJoinGame.StaticBotNum = 0;
 		ZombieSurvive.DifficultyModeSet = difficulty;
-		MobileInput.IsUsingMobileInput = false;
 		Network.InitializeServer(1, 25001, false);
 		Engine.LoadLevel(level);
 		Engine.Frame();

@@ -12,9 +12,9 @@ public class MovementTests : IDisposable {
 
 	/// <summary>Hosts the level with the preferences the menus would have saved, 3 s in (bots' avatars arrived).</summary>
 	void Host(int bots = 0, bool touch = false, Action prefs = null) {
-		MobileInput.IsUsingMobileInput = touch;
 		CharactorControlerNew.PlayerMovementLocked = false;
 		Levels.Start(1024, 768, Path.GetTempFileName());
+		if (touch) Application.platform = RuntimePlatform.Android;
 		PlayerPrefs.SetString("UserNameData", "Ann");
 		prefs?.Invoke();
 		MenuJoinGame.TotalPlayer = 1; MenuJoinGame.StaticBotNum = bots;
@@ -53,8 +53,8 @@ public class MovementTests : IDisposable {
 
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.1f, expected + " " + actual); }
 
-	static Touch Finger(int id, Vector2 at, TouchPhase phase, float dx = 0, float dy = 0) {
-		return new Touch { fingerId = id, position = at, deltaPosition = new Vector2(dx, dy), phase = phase };
+	static Touch Finger(int id, Vector2 at, TouchPhase phase) {
+		return new Touch { fingerId = id, position = at, phase = phase };
 	}
 
 	static void Touches(params Touch[] touches) { Input.SetTouches(touches); Engine.Frame(); }
@@ -184,7 +184,7 @@ public class MovementTests : IDisposable {
 		Touches(Finger(0, new Vector2(200, 260), TouchPhase.Ended));
 
 		Touches(Finger(1, new Vector2(700, 500), TouchPhase.Began));
-		Touches(Finger(1, new Vector2(710, 500), TouchPhase.Moved, 10));
+		Touches(Finger(1, new Vector2(710, 500), TouchPhase.Moved));
 		Input.SetTouches(Finger(1, new Vector2(710, 500), TouchPhase.Stationary));
 		Engine.RunFor(0.2f);
 		Touches(Finger(1, new Vector2(710, 500), TouchPhase.Ended));
@@ -229,6 +229,21 @@ public class MovementTests : IDisposable {
 		Touches(Finger(0, new Vector2(200, 300), TouchPhase.Ended), Finger(1, Button("Run"), TouchPhase.Ended));
 		Press(Button("Special"));
 		Assert.NotNull(GameObject.Find("GrenadeServer(Clone)"));
+	}
+
+	[Fact]
+	public void TouchFireShootsOnATouchPlatformAndTheFireKeyOnADesktop() {
+		foreach (bool touch in new[] { true, false }) {
+			Host(touch: touch);
+			var gun = GearsManager.CurrentGear.GetComponent<RifleScript>();
+			Press(Button("Fire"), 0.5f);
+			int left = gun.AmmoLeft;
+			Assert.Equal(touch, left < gun.fullAmmo);
+			Input.Hold("Fire1");
+			Engine.RunFor(0.5f);
+			Input.Release("Fire1");
+			Assert.Equal(touch, gun.AmmoLeft == left);
+		}
 	}
 
 	[Fact]

@@ -14,7 +14,6 @@ public class SpecialTests {
 		PlayerPrefs.SetInt("SpecialGear", special);
 		MenuJoinGame.TotalPlayer = 1; MenuJoinGame.StaticBotNum = bots;
 		MenuJoinGame.StaticDifficult = difficulty; MenuJoinGame.DeathMatchTime = 300;
-		MobileInput.IsUsingMobileInput = false;
 		Network.InitializeServer(4, 25001);
 		Engine.LoadLevel("Warehouse-DeathMatch");
 		Engine.Frame();
@@ -131,6 +130,24 @@ public class SpecialTests {
 		Engine.RunFor(2);
 		Assert.False(eye.activeSelf);
 		Assert.Empty(All("RealMissile(Clone)"));
+	}
+
+	[Fact]
+	public void SpecialButtonRunsTheGearTheEquipmentScreenSaved() {
+		Host(0);
+		Engine.RunFor(1);
+		PressSpecial();
+		Assert.Single(All("GrenadeServer(Clone)"));
+		Assert.False(Play.Shows("Fade"));
+		PlayerPrefs.SetInt("SpecialGear", 1);
+		Engine.RunFor(1);
+		PressSpecial();
+		Assert.Single(All("GrenadeServer(Clone)"));
+		Assert.True(Play.Shows("Fade"));
+		Engine.RunFor(2);
+		Play.Press("escape");
+		Engine.RunFor(2.2f);
+		Assert.False(CharactorControlerNew.PlayerMovementLocked);
 	}
 
 	[Fact]

@@ -16,7 +16,6 @@ public class WeaponTests {
 		foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
 		MenuJoinGame.TotalPlayer = 1; MenuJoinGame.StaticBotNum = bots;
 		MenuJoinGame.StaticDifficult = 0; MenuJoinGame.DeathMatchTime = 300;
-		MobileInput.IsUsingMobileInput = false;
 		Network.InitializeServer(4, 25001);
 		Engine.LoadLevel("Warehouse-DeathMatch");
 		Engine.RunFor(2);
@@ -192,6 +191,8 @@ public class WeaponTests {
 
 			// Joe's avatar here: named when pointed at, and holding what Joe switches to.
 			var avatar = net.GameingPlayer[1];
+			// Ann's own avatar catches up with her first, out of the line to Joe's wherever he was born.
+			Peer.Until(() => false, 1);
 			Face(avatar.transform.position);
 			Engine.Frame();
 			Assert.True(Play.Shows("#Joe"));

@@ -120,6 +120,8 @@ public class MobileInput : MonoBehaviour
  
 	
 	public virtual void  Start (){
+		// The touch controls are used when the game runs on a touch platform.
+		IsUsingMobileInput = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
 		GearManagerObj = GameObject.FindGameObjectWithTag("GearManager");
 		thisTransform = (Transform)GetComponent (typeof(Transform));
 		character = (CharacterController)GetComponent (typeof(CharacterController));
@@ -494,7 +496,7 @@ public class MobileInput : MonoBehaviour
  
 		if(IsSpecialWeapon == true)
 		{
-			SpecialWeaponManage.SendMessage("WeaponActive");
+			SpecialWeaponManage.SendMessage("SpecialGO");
 			IsSpecialWeapon = false;
 			
 		}
