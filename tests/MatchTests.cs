@@ -82,6 +82,27 @@ public class MatchTests {
 	}
 
 	[Fact]
+	public void LeaveLineShowsOnceAndRestartWaitsForWhoIsLeft() {
+		Peer.Host("Ann");
+		GUI.Type("0", "12");
+		Engine.Frame();
+		using (var joe = Peer.Join("Joe")) {
+			var kim = Peer.Join("Kim");
+			GUI.Click("Start");
+			Engine.Frames(2);
+			Assert.True(Peer.Until(() => GameObject.FindWithTag("NetWorkManager").GetComponent<Server_PosRotMapAnim>().PlayerName[2] == "Kim"));
+			Peer.Until(() => false, 1);
+			kim.Dispose();
+			Peer.Until(() => false, 2);
+			Assert.Equal(1, GUI.Drawn.Count(i => i.Text == "Kim Have Left the Game !"));
+			Assert.True(Peer.Until(() => Play.Shows("Restart"), 15));
+			GUI.Click("Restart");
+			Engine.Frames(2);
+			Assert.True(Peer.Until(() => Play.Shows("Game Started")));
+		}
+	}
+
+	[Fact]
 	public void MatchWaitsForEveryPlayerToEnter() {
 		var net = Host(2, players: 2);
 		Engine.RunFor(2);
@@ -95,7 +116,10 @@ public class MatchTests {
 	[Fact]
 	public void JoinLinesFadeAndTabTogglesTheScoreBoard() {
 		Host(0);
-		Play.Press("tab");
+		Input.Hold("tab");
+		Engine.Frames(2);
+		Input.Release("tab");
+		Engine.Frame();
 		Assert.True(Play.Shows("ScoreBoard"));
 		Play.Press("tab");
 		Assert.False(Play.Shows("ScoreBoard"));

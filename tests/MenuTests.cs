@@ -56,6 +56,24 @@ public class MenuTests {
 	}
 
 	[Fact]
+	public void ZombieStartKicksTheFifthAndTheMatchStartsWithFour() {
+		Peer.Host("Ann");
+		GUI.Click(">", "Seting");
+		Engine.Frame();
+		var peers = new[] { "Joe", "Kim", "Lee" }.Select(Peer.Join).ToList();
+		try {
+			// Their joins' own kick checks pass first; Start comes before the one of the fifth.
+			Peer.Until(() => false, 1);
+			peers.Add(Peer.Join("Max"));
+			GUI.Click("Start");
+			Engine.Frames(2);
+			Assert.Equal(4, GameObject.FindWithTag("NetWorkManager").GetComponent<Server_PosRotMapAnim>().ShouldEnteredPlayer);
+			Assert.True(Peer.Until(() => Play.Shows("Game Started")));
+			Assert.True(peers[3].Shows("button \"Multiplayer\""));
+		} finally { foreach (var peer in peers) peer.Dispose(); }
+	}
+
+	[Fact]
 	public void J4_PracticeStartsAOneSeatZombieLevel() {
 		Menu();
 		GUI.Click("Practice");

@@ -125,6 +125,23 @@ public class ModeTests {
 	}
 
 	[Fact]
+	public void LobbyZombieDifficultyHoldsAfterALookAtPractice() {
+		Play.RequirePrivateNetwork();
+		Levels.Start(1024, 768, Path.GetTempFileName());
+		Engine.Frame();
+		foreach (var button in new[] { "Practice", "Back", "Multiplayer", "Host" }) { GUI.Click(button); Engine.Frames(2); }
+		Assert.True(Peer.Until(() => Play.Shows("Player : Ready!")));
+		GUI.Click(">", "Seting");
+		Engine.Frame();
+		Assert.True(Play.Shows("Normal"));
+		GUI.Click("Start");
+		Engine.Frames(2);
+		var zombies = GameObject.FindWithTag("NetWorkManager").GetComponent<ZombieManager>();
+		Assert.True(Until(() => zombies.Zombies[0] != null, 5));
+		Assert.Equal(100, zombies.ZombiesBlood[0]);
+	}
+
+	[Fact]
 	public void DifficultyScalesEveryZombieTableOnce() {
 		Host("Warehouse-Zombie", 3);
 		var hell = net.GetComponent<ZombieSurvive>();

@@ -34,6 +34,25 @@ public class NetworkTests {
 	}
 
 	[Fact]
+	public void JoinerGetsTimeAndZombieLevelAndHostingAgainListsNobodyGone() {
+		Peer.Host("Ann");
+		GUI.Type("0", "90");
+		Engine.Frame();
+		using (var joe = Peer.Join("Joe")) {
+			Assert.True(joe.Shows("\"90\""));
+			GUI.Click(">", "Seting");
+			Engine.Frame();
+			Assert.True(joe.Shows("\"Normal\""));
+			foreach (var button in new[] { "Quit", "Multiplayer", "Host", "<" }) { GUI.Click(button); Engine.Frame(); }
+			Assert.True(Peer.Until(() => Play.Shows("Ann : Ready!")));
+			Assert.False(Play.Shows(" : Ready!") || Play.Shows("Kick it"));
+			GUI.Click("Start");
+			Engine.Frames(2);
+			Assert.True(Peer.Until(() => Play.Shows("Game Started")));
+		}
+	}
+
+	[Fact]
 	public void KickedOrLeftBehindTheClientGoesBackToTheMenu() {
 		Peer.Host("Ann");
 		using (var joe = Peer.Join("Joe")) {

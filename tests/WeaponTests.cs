@@ -136,9 +136,11 @@ public class WeaponTests {
 		Assert.True(Held.Anim.transform.localPosition.magnitude < 0.01f);
 		Assert.True(Play.Shows("Crosshair"));
 
+		Play.Press("Fire2");
 		Play.Press("2");
 		Engine.RunFor(0.6f);
 		Assert.Equal("Sniper", Held.WeaponName);
+		Assert.Equal((2f, 2f), (lookX.sensitivityX, lookY.sensitivityY));
 		Play.Press("Fire2");
 		Engine.RunFor(0.6f);
 		Assert.InRange(cam.fieldOfView, 14.9f, 15.1f);

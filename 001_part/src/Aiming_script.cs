@@ -51,10 +51,10 @@ public class Aiming_script : MonoBehaviour
 		Aimingbool = true;
 		if (ScaleBool)
 		{
-			// Rest sensitivities are read once here; Update restores them when aiming ends, so
-			// MouseY2 also gets MouseY's value.
-			OrinX = MouseX.GetComponent<MouseLook>().sensitivityX;
-			OrinY = MouseY.GetComponent<MouseLook>().sensitivityY;
+			// The rest sensitivity is the player's (CharactorControlerNew's MouseSensity * 10), not
+			// MouseLook's, which another weapon's aim may have scaled; Update restores it after aiming.
+			OrinX = MoveControl.GetComponent<CharactorControlerNew>().MouseSensity * 10;
+			OrinY = OrinX;
 		}
 		// The rest position comes from the scene, overriding the inspector orin values.
 		orinX = AimingGuns.transform.localPosition.x;

@@ -248,6 +248,7 @@ public class MenuJoinGame : MonoBehaviour
 	
     public IEnumerator OnPlayerConnected(NetworkPlayer player) {
     	networkView.RPC("RefreshAll",RPCMode.Others ,ModeID, MapID, BotNum , Difficult);
+    	networkView.RPC("RefreshTime",RPCMode.Others ,DeathMatchTime);
     	yield return new WaitForSeconds (0.5f);
     	if (ModeID==1) //Only for Zombie Mode Now
     		KickAllPlayerAfter4th();// Limit max game to 4P
@@ -286,6 +287,7 @@ public class MenuJoinGame : MonoBehaviour
 		this.transform.gameObject.active=false;
 		MenuObject.active=true;
 		PlayerName	= new string[64];
+		PlayerBool	= new bool[66];
 	}
 
 	public void OnFailedToConnect(NetworkConnectionError error) {
@@ -343,13 +345,13 @@ public class MenuJoinGame : MonoBehaviour
 		    	if ( ModeID > 0 ){
 					ModeID--;
 					MapID=0;
-					networkView.RPC("RefreshAll",RPCMode.Others ,ModeID, MapID, BotNum , Difficult);
 					
 					if (ModeID==1) //Only for Zombie Mode Now
 					{
 			    		KickAllPlayerAfter4th();// Limit max game to 4P
 						Difficult=1;
 					}
+					networkView.RPC("RefreshAll",RPCMode.Others ,ModeID, MapID, BotNum , Difficult);
 					
 				}
 			}
@@ -359,13 +361,13 @@ public class MenuJoinGame : MonoBehaviour
 		    	if ( ModeID < ModePics.Length-1 ){ 
 					ModeID++;
 					MapID=0;
-					networkView.RPC("RefreshAll",RPCMode.Others ,ModeID, MapID, BotNum , Difficult);
 		
 					if (ModeID==1) //Only for Zombie Mode Now
 					{
 			    		KickAllPlayerAfter4th();// Limit max game to 4P
 						Difficult=1;
 					}
+					networkView.RPC("RefreshAll",RPCMode.Others ,ModeID, MapID, BotNum , Difficult);
 		    	}
 			}
 		}
@@ -533,8 +535,8 @@ public class MenuJoinGame : MonoBehaviour
     			Difficult =0;
     			
     		networkView.RPC("RefreshAll",RPCMode.Others ,ModeID, MapID, BotNum , Difficult);
-			ZombieSurvive.DifficultyModeSet = Difficult;
 		}
+		ZombieSurvive.DifficultyModeSet = Difficult;
 		GUI.skin = CustomGUI;
 		
 		GUI.Label(new Rect(10,200,500,36), "Limited to 4P!");
@@ -566,6 +568,7 @@ public class MenuJoinGame : MonoBehaviour
 			if( PlayerBool[i]==true )
 				{
 					Network.CloseConnection (PlayerData[i],true);
+					TotalPlayer--;
 				}
 		}
 		

@@ -165,6 +165,10 @@ public class Server_PosRotMapAnim : MonoBehaviour
 			}
 		}
 	}
+	public virtual void Update ()
+	{
+		if (Input.GetKeyDown("tab")) TabShowed=!TabShowed;
+	}
 	public virtual void OnGUI ()
 	{
 		GUIUtility.ScaleAroundPivot (scale, Vector2.zero);
@@ -175,7 +179,6 @@ public class Server_PosRotMapAnim : MonoBehaviour
 			AddSpaces+=MessageSpaces;
 			
 		}
-		if (Input.GetKey("tab")) TabShowed=!TabShowed;
 		if (TabShowed) GUI.Window(0, new Rect(200, 120, 550, 550), id => DataWindow(), "ScoreBoard");
 		
 		
@@ -331,8 +334,10 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	public virtual void OnPlayerDisconnected (NetworkPlayer player)
 	{
 		int ID = UnityBuiltins.parseInt(player.ToString());
+		this.networkView.RPC ("DieMessageAdd", RPCMode.All, PlayerName[ID] + " Have Left the Game !");
 		this.networkView.RPC ("CleanDataUp", RPCMode.All, ID);
 		DieBuffer[ID]=true;
+		MenuJoinGame.TotalPlayer--;
 	}
 	public virtual void OnPlayerConnected (NetworkPlayer player)
 	{
@@ -341,7 +346,6 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	public virtual void CleanDataUp (int ID)
 	{
 		PlayerBool[ID] = false;
-		this.networkView.RPC ("DieMessageAdd", RPCMode.All, PlayerName[ID] + " Have Left the Game !");
 		GameingPlayer[ID].SendMessage ("KillMySelf");
 		GameingPlayer [ID] = null;
 		PlayerName[ID]=null;
