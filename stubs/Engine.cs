@@ -434,7 +434,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application {
 		public static int loadedLevel { get; internal set; } = -1;

@@ -56,8 +56,8 @@ namespace UnityEngine {
 			wasHeld.UnionWith(held);
 			// A touch has moved by its position less the same finger's position the frame before; a new one not at all.
 			for (int i = 0; i < touchList.Length; i++) {
-				var last = lastTouches.Where(t => t.fingerId == touchList[i].fingerId && touchList[i].phase != TouchPhase.Began).ToArray();
-				touchList[i].deltaPosition = last.Length > 0 ? touchList[i].position - last[0].position : Vector2.zero;
+				var last = lastTouches.Where(t => t.fingerId == touchList[i].fingerId).ToArray();
+				touchList[i].deltaPosition = last.Length > 0 && touchList[i].phase != TouchPhase.Began ? touchList[i].position - last[0].position : Vector2.zero;
 			}
 			lastTouches = touchList.ToArray();
 		}
