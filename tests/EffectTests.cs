@@ -54,7 +54,7 @@ public class EffectTests {
 		Engine.Frame();
 		var camera = GameObject.Find("MiniMap").camera;
 		Assert.Equal(1 << 14 | 1, camera.cullingMask);
-		Assert.StartsWith("Wallpaper", GameObject.Find("ConcreteWall").renderer.material.GetTexture(0).name);
+		Assert.StartsWith("Wallpaper", GameObject.Find("ConcreteWall").renderer.material.mainTexture.name);
 
 		var avatar = GameObject.Find("NetWorkManager").GetComponent<Server_PosRotMapAnim>().GameingPlayer[0];
 		string body = avatar.GetComponent<Playdead>().DeadSoldier.name + "(Clone)";

@@ -98,6 +98,13 @@ public class MovementTests : IDisposable {
 		Engine.RunFor(1);
 		Assert.Equal(1, body.transform.position.y, 1);
 		Assert.Equal(net.FullHealth, net.PlayersHealth[0]);
+		// With the script's own landing speed (1), standing still lands at most once, not every frame.
+		move.fallspeed = 1;
+		Engine.RunFor(0.5f);
+		body.audio.Played.Clear();
+		Engine.RunFor(0.5f);
+		Assert.DoesNotContain(body.audio.Played, c => c.name == "Drop");
+		move.fallspeed = -4;
 
 		var sway = GameObject.Find("Sway").transform;
 		Input.SetAxis("Mouse X", 1); Input.SetAxis("Mouse Y", 1);

@@ -53,6 +53,23 @@ public class NetworkTests {
 	}
 
 	[Fact]
+	public void PlayerNumberedPastTheLobbySlotsIsTurnedAway() {
+		Peer.Host("Ann");
+		using (var joe = Peer.Join("Joe")) {
+			// Each join takes the next player number: Joe leaves and joins until he is number 64.
+			for (int number = 2; number < 65; number++) {
+				joe.Type("click Quit");
+				Assert.True(Peer.Until(() => !Play.Shows("Joe : Ready!")));
+				joe.Type("click Multiplayer");
+				joe.Type("click Join");
+				if (number < 64) Assert.True(Peer.Until(() => Play.Shows("Joe : Ready!")));
+			}
+			Assert.True(joe.Shows("button \"Multiplayer\""));
+			Assert.False(Play.Shows("Joe : Ready!") || Engine.Log.Any(l => l.Contains("Exception")));
+		}
+	}
+
+	[Fact]
 	public void KickedOrLeftBehindTheClientGoesBackToTheMenu() {
 		Peer.Host("Ann");
 		using (var joe = Peer.Join("Joe")) {

@@ -204,6 +204,12 @@ public class WeaponTests {
 			Assert.True(Peer.Until(() => model.CurrentWeaponID == 2, 3));
 			Assert.True(model.Weapon[2].activeSelf);
 			Assert.False(model.Weapon[1].activeSelf);
+
+			// Ann falls to her death and comes back: Joe's game shows both without taking her for a bot.
+			net.LiveRestoreTime = 1;
+			net.RefreshBlood(net.FullHealth, 0);
+			Assert.True(Peer.Until(() => net.PlayersHealth[0] == net.FullHealth, 3));
+			Assert.False(joe.Printed("Exception", 1));
 		}
 	}
 

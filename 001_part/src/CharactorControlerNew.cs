@@ -28,7 +28,7 @@ public class CharactorControlerNew : MonoBehaviour
 	public float NextJump;
 	public float FallJumpableTime = 0.5f;
 	float JumpTimeSet;
-	bool JumpAble;
+	bool JumpAble = true;
 	public float RunAnimSpeed = 1;
 	public float WalkAnimSpeed = 1;
 	public float fallspeed = 1;
@@ -267,7 +267,7 @@ public class CharactorControlerNew : MonoBehaviour
 			}
 
 			// Jump while the jump button is held, the player is grounded and not crouching
-			if(Input.GetButton("Jump") && GroundedDetecter.Ground == true && !Crouching)
+			if(Input.GetButton("Jump") && GroundedDetecter.Ground == true && !Crouching && JumpAble)
 			{
 				JumpLeftGroundTime = Time.time;
 				Jumping = true;
@@ -288,12 +288,13 @@ public class CharactorControlerNew : MonoBehaviour
 			// FALLING FAST
 			// Left Ground, then accelerate y velocity by gravity (downwds)
 			float acceleration = 0.0f;
-			// The first ungrounded frame only records the take-off time and applies no gravity;
-			// later frames take the else branch.
+			// The first ungrounded frame only records the take-off time, marks the player falling
+			// and applies no gravity; later frames take the else branch.
 			if(!controller.isGrounded && !LeftGroundedTimeBool)
 			{
 				LeftGroundedTime = Time.time;
 				LeftGroundedTimeBool = true;
+				falling = true;
 			}
 			else if(!controller.isGrounded)
 			{
@@ -305,8 +306,8 @@ public class CharactorControlerNew : MonoBehaviour
 			// When firstly Grounded
 			if(controller.isGrounded) LeftGroundedTimeBool = false;
 
-			// Landing after a fall
-			if(controller.velocity.y < fallspeed)
+			// Landing after a fall, once per fall
+			if(controller.velocity.y < fallspeed && falling)
 			{
 				if(GroundedDetecter.Ground)
 				{
@@ -347,6 +348,7 @@ public class CharactorControlerNew : MonoBehaviour
 
 	public void MobileJump()
 	{
+		if(!JumpAble) return;
 		JumpLeftGroundTime = Time.time;
 		Jumping = true;
 		controller.Move(Vector3.zero);

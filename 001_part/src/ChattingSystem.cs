@@ -37,9 +37,9 @@ public class ChattingSystem : UnityEngine.MonoBehaviour
         }
         // GUI is laid out for 1024x768 and scaled. At 1920x1080 the scale is (1.875, 1.40625).
         scale = new UnityEngine.Vector2(UnityBuiltins.parseFloat(UnityEngine.Screen.width) / baseW, UnityBuiltins.parseFloat(UnityEngine.Screen.height) / baseH);
-        // RPCMode.All includes this peer, so the welcome lines show locally too.
-        networkView.RPC("GetNewText", UnityEngine.RPCMode.All, WelcomeText);
-        networkView.RPC("GetNewText", UnityEngine.RPCMode.All, WelcomeText2);
+        // The welcome lines show on this peer alone, not again on the others at each join.
+        StartCoroutine(GetNewText(WelcomeText));
+        StartCoroutine(GetNewText(WelcomeText2));
     }
     
     public virtual void OnGUI()
@@ -110,8 +110,8 @@ public class ChattingSystem : UnityEngine.MonoBehaviour
     {
         int ShowY;
         ShowY = 700;
-        // Outside chat mode, ShowLine limits how many recent messages are drawn.
-        for (int j = 1; j <= ShowLine && j <= Texts.length; j++)
+        // Outside chat mode, ShowLine limits how many recent messages are drawn, at most MaxShgowLines.
+        for (int j = 1; j <= ShowLine && j <= MaxShgowLines && j <= Texts.length; j++)
         {
             UnityEngine.GUI.Label(new UnityEngine.Rect(10, ShowY, 600, 30), TextsString[TextsString.Length - j]);
             ShowY -= 25;

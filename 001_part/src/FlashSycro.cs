@@ -33,10 +33,12 @@ public class FlashSycro : MonoBehaviour {
 		// clip per weapon.
 		audio.PlayOneShot(SoundEffectRemote.PublicSoundEffect[CurrentWeaponID]);
 		
+		// The flare lit is the one put out, even if the weapon changes during the wait.
+		int FlashID = CurrentWeaponID;
 		yield return new WaitForSeconds(0.05f);
-		WeaponMuzzle[CurrentWeaponID].renderer.enabled=false;
+		WeaponMuzzle[FlashID].renderer.enabled=false;
 		print("DADA");
-		if(dn.GraphicsLevel>1)WeaponMuzzle[CurrentWeaponID].light.enabled=false;
+		if(dn.GraphicsLevel>1)WeaponMuzzle[FlashID].light.enabled=false;
 	}
 	
 	

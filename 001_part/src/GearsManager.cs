@@ -331,6 +331,7 @@ public class GearsManager : MonoBehaviour {
 	}
 	
 	public void LockGun(bool @lock) { // lock gun when grenade or moving, something
+		if (gear[GearUsing] == totalgearID[0]) return; // melee has no RifleScript
 		if (@lock == true) {
 			((RifleScript)gear[GearUsing].GetComponent(typeof(RifleScript))).enabled = false;
 		}
@@ -390,7 +391,7 @@ public class GearsManager : MonoBehaviour {
 		
 		// fill gun
 		for(int i = 0; i < gear.Length; i++) {
-			((RifleScript)gear[i].GetComponent(typeof(RifleScript))).RefillBullet(0);
+			if (gear[i] != totalgearID[0]) ((RifleScript)gear[i].GetComponent(typeof(RifleScript))).RefillBullet(0);
 		}
 		
 		// Wait for broken shotgun
@@ -398,15 +399,15 @@ public class GearsManager : MonoBehaviour {
 		
 		// use melees
 		gear[GearUsing].SendMessage("ResetStatus");
-		((Aiming_script)gear[GearUsing].GetComponent(typeof(Aiming_script))).aimbool = false;
+		if (gear[GearUsing] != totalgearID[0]) ((Aiming_script)gear[GearUsing].GetComponent(typeof(Aiming_script))).aimbool = false;
 		
 	}
 	
 	public void FullAllGear (int FillMode) {
 		for(int i = 0; i < gear.Length; i++) {
-			((RifleScript)gear[i].GetComponent(typeof(RifleScript))).RefillBullet(FillMode);
+			if (gear[i] != totalgearID[0]) ((RifleScript)gear[i].GetComponent(typeof(RifleScript))).RefillBullet(FillMode);
 		}
-		// The reload goes to the network once, after every weapon is refilled.
+		// The reload goes to the network once, after every gun is refilled; melee has none to fill.
 		NetManagerScr.SendReload();
 	}
 	

@@ -271,6 +271,8 @@ public class MenuJoinGame : MonoBehaviour
 
 	[RPC]
 	public void SendData( string Name, NetworkMessageInfo info ) {
+		// A player numbered past the lobby's slots can't be listed: the connection is closed.
+		if (int.Parse(info.sender.ToString()) >= PlayerData.Length) { Network.CloseConnection(info.sender,true); return; }
 		PlayerData[int.Parse(info.sender.ToString())] = info.sender;
 		networkView.RPC("DataUpdate",RPCMode.AllBuffered	,Name,int.Parse(info.sender.ToString()) );
 	}
@@ -557,7 +559,7 @@ public class MenuJoinGame : MonoBehaviour
 						break ;
 						}
 					else{
-						FourthPlayerID = 60 ;
+						FourthPlayerID = 63 ;
 					}
 				}
 		}
@@ -651,7 +653,7 @@ public class MenuJoinGame : MonoBehaviour
 
 			TotalMapName=MapStr+"-"+ModeName[ModeID]; // Only selected mode
 			
-			int MapBackgroundID = UnityEngine.Random.Range(0, LoadBackground.Length-1);
+			int MapBackgroundID = UnityEngine.Random.Range(0, LoadBackground.Length);
 			
 			Network.incomingPassword = PassWordBlock;
 			Debug.LogError("1Map loaded=> "+TotalMapName);

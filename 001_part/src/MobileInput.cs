@@ -426,7 +426,8 @@ public class MobileInput : MonoBehaviour
 		    gguis=Quaternion.LookRotation(lookTarget);
 			cameraPivot.rotation=Quaternion.Slerp(cameraPivot.rotation, (Quaternion)gguis,Time.deltaTime* 8);
 		}
-		if(AutoFireEnimy==true)
+		// A target destroyed while the aim finger is held is no longer turned to.
+		if(AutoFireEnimy==true && EnemyTran != null)
 		{
 			lookTarget = EnemyTran.position-transform.position;
 			

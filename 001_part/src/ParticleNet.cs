@@ -91,6 +91,12 @@ public class ParticleNet : MonoBehaviour {
 	
 	[RPC]
 	public virtual new void ParIn (Vector3 PartiPlace,Quaternion rotate,int Which2) {
+		// Each remote effect takes the next slot, as a local one does.
+		BulletID++;
+		if(BulletID>=TotalCache)
+		{
+		BulletID=0;
+		}
 
 		switch(Which2)
 		{

@@ -13,7 +13,7 @@ public class RandomMat : MonoBehaviour {
 			// The int overload excludes the upper bound, so any index up to Length minus 1 can be
 			// chosen; an empty array makes this throw.
 			int randomtex = Random.Range(0, LWPTex.Length);
-			renderer.material.SetTexture(0  , LWPTex[randomtex]);
+			renderer.material.SetTexture("_MainTex"  , LWPTex[randomtex]);
 	}
 
 	public virtual new void Main () {

@@ -309,9 +309,8 @@ public class RifleScript : MonoBehaviour {
 	Anim.animation ["Fire"].speed = FireAnimSpeed *2;
 		Anim.animation.Play ("Fire");
 		if(Time.time > EmptySoundControl){
-			// EmptySoundControl grows by fireRate from its old value and not from Time.time. Until
-			// it catches up with the clock, every call plays the empty sound.
-			EmptySoundControl += fireRate;
+			// The empty sound plays at most once per fireRate.
+			EmptySoundControl = Time.time + fireRate;
 			yield return new WaitForSeconds(0.1f);
 			audio.PlayOneShot(MagEmpty);
 		}

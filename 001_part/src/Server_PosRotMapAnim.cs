@@ -79,7 +79,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	public string[] BotNames=new string[]{"Hector_AI", "Idiot_AI", "Sun_AI"};
 	
 	//Syncronise Position Datas
-	Vector3 velocity = Vector3.zero;
+	Vector3[] velocity = new Vector3[150];
 	//////////health setting//////////
 	public float[] PlayersHealth;
 	public float[] LastDamaged;
@@ -384,7 +384,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	[RPC]
 	public virtual void UpdatePos (Vector3 pos, Quaternion rot, int Anim,int TheID)
 	{
-		GameingPlayer[TheID].transform.position = Vector3.SmoothDamp (GameingPlayer[TheID].transform.position, pos, ref velocity, 0.008f);
+		GameingPlayer[TheID].transform.position = Vector3.SmoothDamp (GameingPlayer[TheID].transform.position, pos, ref velocity[TheID], 0.008f);
 		GameingPlayer[TheID].transform.rotation = Quaternion.Slerp (GameingPlayer[TheID].transform.rotation, rot, Time.deltaTime * 30);
 		GameingPlayer[TheID].SendMessage ("AnimSycronize", Anim);
 	}
@@ -465,7 +465,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 			DieBuffer [ID] = false;
 			
 			if (PlayerBool[ID]) {
-				int DieRandomInt=Random.Range(0,DieRandom.Length-1);
+				int DieRandomInt=Random.Range(0,DieRandom.Length);
 				if (AttID != -1) {
 					string Message= PlayerName[AttID]+" "+DieRandom[DieRandomInt]+" "+PlayerName[ID];
 					this.networkView.RPC ("DieMessageAdd", RPCMode.All, Message);
@@ -531,7 +531,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	
 	public virtual void InfoCounterForCalled (int DiedID, int AttID2,int SpecielPrice)
 	{
-		if (SpecielPrice != -1 && DiedID != -1) {
+		if (SpecielPrice == -1 && DiedID != -1) {
 
 			this.networkView.RPC ("InforCounter", RPCMode.AllBuffered, DiedID, AttID2, PlayerKilled[AttID2], PlayerDead[DiedID], PlayerPrice[DiedID], PlayerPrice[AttID2], Score[AttID2]);
 		} else {
@@ -561,7 +561,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	public virtual void Dier (int ID)
 	{
 		GameingPlayer[ID].SendMessage ("Die",ID);
-		if (MyID == ID) PlayerRoot.SendMessage ("IDead"); else if (ID >= BotIDStart) {
+		if (MyID == ID) PlayerRoot.SendMessage ("IDead"); else if (Network.isServer && ID >= BotIDStart) {
 				BotPlayer[ID].SendMessage ("IDead");
 		}
 	}
@@ -571,7 +571,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		GameingPlayer[ID].SendMessage ("Restore", ID);
 		if (MyID == ID) 
 			PlayerRoot.SendMessage ("Restore");
-		else if (ID >= BotIDStart) {
+		else if (Network.isServer && ID >= BotIDStart) {
 				BotPlayer[ID].SendMessage ("Restore");
 				int i = Random.Range (0, RebornPointR.Length);
 				BotPlayer[ID].transform.position = RebornPointR[i].transform.position;

@@ -121,12 +121,12 @@ public class ZombieAI : MonoBehaviour
     }
 
     /// <summary>
-    /// Chases the current enemy until within AttackRange, then attacks in place. EnemyID must index
-    /// a valid player, and the default of -1 is not one.
+    /// Chases the current enemy until within AttackRange, then attacks in place; with no enemy yet
+    /// (EnemyID -1) it waits.
     /// </summary>
     public virtual void NewStatus()
     {
-        if (!Freeze && gameObject.active) {
+        if (!Freeze && gameObject.active && EnemyID != -1) {
             GameObject EnemyObj = Server_PosRotMapAnim.StaticGamingPlayer[EnemyID];
             if (!(Vector3.Distance(EnemyObj.transform.position, transform.position) <= AttackRange)) {
                 agent.updatePosition = true;
