@@ -27,9 +27,9 @@ public class DeathMatch : MonoBehaviour {
 	
 	// Use this for initialization
 	public virtual void  Start (){
-		scale.x = (float)Screen.width/baseW;
-		scale.y = (float)Screen.height/baseH;
-		scale.z = (float)1;
+		scale.x = Screen.width/baseW;
+		scale.y = Screen.height/baseH;
+		scale.z = 1;
 
 		if(MenuJoinGame.DeathMatchTime!=0)
 			TotalTime=MenuJoinGame.DeathMatchTime;

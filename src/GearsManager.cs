@@ -73,7 +73,7 @@ public class GearsManager : MonoBehaviour {
 		TotalBulletShell = TotalBulletShellAssigned;
 		
 		
-		scale = new Vector2((float)Screen.width /  baseW, (float)Screen.height / baseH);
+		scale = new Vector2(Screen.width /  baseW, Screen.height / baseH);
 		
 		// Assumes TotalBulletShellAssigned is at most 20, the size Awake gives BulletShell; a
 		// larger value throws IndexOutOfRangeException here.

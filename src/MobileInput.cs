@@ -160,7 +160,7 @@ public class MobileInput : MonoBehaviour
 				
 				if(GearsManager.IsAiming==false)
 				{
-					ray = (object)MainCamera.ScreenPointToRay(i.position);
+					ray = MainCamera.ScreenPointToRay(i.position);
 					
 					// A tap on an Active, Enemy or BotDetected object starts auto-aim and firing,
 					// and clears the look finger so swipes don't fight the aim.
@@ -343,7 +343,7 @@ public class MobileInput : MonoBehaviour
 				{
 					if(TouchIDIndex[i.fingerId]==1 || TouchIDIndex[i.fingerId]==10 || TouchIDIndex[i.fingerId]==11)
 					{
-						ray = (object)MainCamera.ScreenPointToRay(i.position);
+						ray = MainCamera.ScreenPointToRay(i.position);
 						if (Physics.Raycast((Ray)ray, out selected, 600, Masking) ) 
 						{
 							RotateToNew=true;

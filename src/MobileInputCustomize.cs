@@ -42,8 +42,8 @@ public class MobileInputCustomize : MonoBehaviour {
 	
 	public virtual void  Start ()
 	{
-		scale.x = (float)Screen.width/baseW;
-		scale.y = (float)Screen.height/baseH;
+		scale.x = Screen.width/baseW;
+		scale.y = Screen.height/baseH;
 	}
 	
 	public virtual void OnGUI()

@@ -48,7 +48,7 @@ public class PosRotNew : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		if (Network.isClient || Network.isServer)
 		{
-			((Component)this).networkView.RPC("GetNewPlayerData", RPCMode.AllBuffered, new object[2]
+			networkView.RPC("GetNewPlayerData", RPCMode.AllBuffered, new object[2]
 			{
 				Name,
 				NetID
@@ -58,11 +58,11 @@ public class PosRotNew : MonoBehaviour
 		// sends it ID 0.
 		if (NetType == 1)
 		{
-			((Component)this).networkView.RPC("CreatePlayer", RPCMode.Server, new object[0]);
+			networkView.RPC("CreatePlayer", RPCMode.Server, new object[0]);
 		}
 		if (NetType == 0)
 		{
-			OnlinePlayerObject[0 ] = (GameObject)Network.Instantiate((UnityEngine.Object)PlayerPrefab, base.transform.position, base.transform.rotation, 0);
+			OnlinePlayerObject[0 ] = (GameObject)Network.Instantiate(PlayerPrefab, transform.position, transform.rotation, 0);
 			OnlinePlayerObject[0 ].SendMessage("GetID", (object)0);
 		}
 	}
@@ -98,8 +98,8 @@ public class PosRotNew : MonoBehaviour
 		{
 			return;
 		}
-		OnlinePlayerObject[int.Parse(info.sender.ToString())] = (GameObject)Network.Instantiate((UnityEngine.Object)PlayerPrefab, base.transform.position, base.transform.rotation, 0);
-		OnlinePlayerObject[int.Parse(info.sender.ToString())].SendMessage("GetID", (object)int.Parse(info.sender.ToString()));
+		OnlinePlayerObject[int.Parse(info.sender.ToString())] = (GameObject)Network.Instantiate(PlayerPrefab, transform.position, transform.rotation, 0);
+		OnlinePlayerObject[int.Parse(info.sender.ToString())].SendMessage("GetID", int.Parse(info.sender.ToString()));
 	}
 
 	public  void Main()

@@ -100,9 +100,9 @@ public class ZombieAI : MonoBehaviour
         agent = GetComponent<NavMeshAgent>();
         // Only the server enables the searcher and hands it ZbID, after a 0.1 second wait.
         if (Network.isServer) {
-            (((ZombieEnSearcher)(object)gameObject.GetComponent(typeof(ZombieEnSearcher)))).enabled = true;
+            ((ZombieEnSearcher)gameObject.GetComponent(typeof(ZombieEnSearcher))).enabled = true;
             yield return new WaitForSeconds(0.1f);
-            ((ZombieEnSearcher)(object)gameObject.GetComponent(typeof(ZombieEnSearcher))).ZBID = ZbID;
+            ((ZombieEnSearcher)gameObject.GetComponent(typeof(ZombieEnSearcher))).ZBID = ZbID;
         }
     }
 
@@ -147,7 +147,7 @@ public class ZombieAI : MonoBehaviour
                     // deal damage once.
                     if (!(Time.time < LastAttTime + AttackRepeatTime)) {
                         LastAttTime = Time.time;
-                        ((RicieveDamage)(object)EnemyObj.GetComponent(typeof(RicieveDamage))).ZombieDamage(this.Damage);
+                        ((RicieveDamage)EnemyObj.GetComponent(typeof(RicieveDamage))).ZombieDamage(this.Damage);
                     }
                 }
             }
@@ -192,14 +192,14 @@ public class ZombieAI : MonoBehaviour
     {
         // Damage after death is ignored so a corpse reports nothing more to the manager.
         if (!Dead) {
-            ((ZombieManager)(object)Manager.GetComponent(typeof(ZombieManager))).BloodRefresh(DamageGet, ZbID, Server_PosRotMapAnim.MyIDStatic);
+            ((ZombieManager)Manager.GetComponent(typeof(ZombieManager))).BloodRefresh(DamageGet, ZbID, Server_PosRotMapAnim.MyIDStatic);
         }
     }
 
     public virtual void BotDamages(int DamageGet, int ID)
     {
         if (!Dead) {
-            ((ZombieManager)(object)Manager.GetComponent(typeof(ZombieManager))).BloodRefresh(DamageGet, ZbID, ID);
+            ((ZombieManager)Manager.GetComponent(typeof(ZombieManager))).BloodRefresh(DamageGet, ZbID, ID);
         }
     }
 

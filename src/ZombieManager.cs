@@ -46,7 +46,7 @@ public class ZombieManager : MonoBehaviour
         {
             MaxZombieNum = Zombies.Length;
         }
-        ZBPrice = ((UnityScript.Lang.Array)new UnityScript.Lang.Array(Zombies.Length)).ToBuiltin(typeof(int)) as int[];
+        ZBPrice = new UnityScript.Lang.Array(Zombies.Length).ToBuiltin(typeof(int)) as int[];
         TotalDeathZombie = 0;
     }
 
@@ -67,8 +67,8 @@ public class ZombieManager : MonoBehaviour
                     int num = UnityEngine.Random.Range(0, BornLoc.Length);
                     networkView.RPC("NetWorkSpawn", RPCMode.Others, num, index, ZBType);
                     Zombies[index] = (GameObject)UnityEngine.Object.Instantiate(Zombie[ZBType], BornLoc[num].position, Quaternion.identity);
-                    ((ZombieAI)((MonoBehaviour)Zombies[index].GetComponent(typeof(ZombieAI)))).ZbID = index;
-                    ((ZombieAI)((MonoBehaviour)Zombies[index].GetComponent(typeof(ZombieAI)))).Damage = Damage;
+                    ((ZombieAI)Zombies[index].GetComponent(typeof(ZombieAI))).ZbID = index;
+                    ((ZombieAI)Zombies[index].GetComponent(typeof(ZombieAI))).Damage = Damage;
                     ZombieNow++;
                     break;
                 }
@@ -100,7 +100,7 @@ public class ZombieManager : MonoBehaviour
         if (ZombiesBlood[ZbID] <= 0 && ZBAlive[ZbID])
         {
             networkView.RPC("Die", RPCMode.All, ZbID);
-            ((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).InfoCounterForCalled(-1, AttID, ZBPrice[ZbID]);
+            ((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).InfoCounterForCalled(-1, AttID, ZBPrice[ZbID]);
         }
     }
 
@@ -108,7 +108,7 @@ public class ZombieManager : MonoBehaviour
     public virtual void NetWorkSpawn(int loc, int Slot, int ZBType)
     {
         Zombies[Slot] = (GameObject)UnityEngine.Object.Instantiate(Zombie[ZBType], BornLoc[loc].position, Quaternion.identity);
-        ((ZombieAI)((MonoBehaviour)Zombies[Slot].GetComponent(typeof(ZombieAI)))).ZbID = Slot;
+        ((ZombieAI)Zombies[Slot].GetComponent(typeof(ZombieAI))).ZbID = Slot;
     }
 
     public virtual void UpdateZBTarget(int EnemyID, int ZBID)
@@ -119,7 +119,7 @@ public class ZombieManager : MonoBehaviour
     [RPC]
     public virtual void UpdateAllZBsTarget(int EnemyID, int ZBID)
     {
-        ((ZombieAI)((MonoBehaviour)Zombies[ZBID].GetComponent(typeof(ZombieAI)))).GetNewStatus(EnemyID);
+        ((ZombieAI)Zombies[ZBID].GetComponent(typeof(ZombieAI))).GetNewStatus(EnemyID);
     }
 
     public virtual void SynchronizePos()
@@ -168,8 +168,8 @@ public class ZombieManager : MonoBehaviour
 
     public void Main()
     {
-        ZombiesBlood = ((UnityScript.Lang.Array)new UnityScript.Lang.Array(Zombies.Length)).ToBuiltin(typeof(int)) as int[];
-        ZBAlive = ((UnityScript.Lang.Array)new UnityScript.Lang.Array(Zombies.Length)).ToBuiltin(typeof(bool)) as bool[];
+        ZombiesBlood = new UnityScript.Lang.Array(Zombies.Length).ToBuiltin(typeof(int)) as int[];
+        ZBAlive = new UnityScript.Lang.Array(Zombies.Length).ToBuiltin(typeof(bool)) as bool[];
         if (Network.isServer)
         {
             InvokeRepeating("SynchronizePos", 5f, SyncroRate);

@@ -158,67 +158,67 @@ public class ZombieSurvive : MonoBehaviour
                     ZBDifficultty++;
                     SetDifficulty(ZBDifficultty);
                 }
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "OMG!!! The BOSS is COMING!!");
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                gameObject.SendMessage("NetWorkMessage", "OMG!!! The BOSS is COMING!!");
             }
             if (Round % 5 == 0)
             {
-                for (int i = 0; i < ((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).TotalPlayer; i++)
+                for (int i = 0; i < ((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).TotalPlayer; i++)
                 {
-                    ((Component)this).gameObject.SendMessage("DropSuplly", 3);
+                    gameObject.SendMessage("DropSuplly", 3);
                 }
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "Ammo Box Is On The Way. ");
+                gameObject.SendMessage("NetWorkMessage", "Ammo Box Is On The Way. ");
             }
             if (Round == 4)
             {
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "It's Just The Beggining.....");
+                gameObject.SendMessage("NetWorkMessage", "It's Just The Beggining.....");
             }
             if (Round == 11)
             {
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "Start Getting Tough!");
+                gameObject.SendMessage("NetWorkMessage", "Start Getting Tough!");
             }
             if (Round == 20)
             {
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "What The Hell!?  2 BOSSES is COMING!!");
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                gameObject.SendMessage("NetWorkMessage", "What The Hell!?  2 BOSSES is COMING!!");
             }
             if (Round == 25)
             {
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "Craps! 3 BOSSES Is Heading Here!!");
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                gameObject.SendMessage("NetWorkMessage", "Craps! 3 BOSSES Is Heading Here!!");
             }
             if (Round == 30)
             {
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "5 BOSSES...It's HopeLess......QQ");
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                gameObject.SendMessage("NetWorkMessage", "5 BOSSES...It's HopeLess......QQ");
             }
             if (Round == 36)
             {
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "What the freak is going On!?");
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).Spawn(BossZBHealth[ZBDifficultty], BossZBDamage[ZBDifficultty], 1, BossZBPrice[ZBDifficultty]);
+                gameObject.SendMessage("NetWorkMessage", "What the freak is going On!?");
             }
             if (Round == 37)
             {
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "Mom......");
+                gameObject.SendMessage("NetWorkMessage", "Mom......");
             }
             if (Round == 41)
             {
-                ((Component)this).gameObject.SendMessage("NetWorkMessage", "Nothing will ever go harder than this...Maybe...");
+                gameObject.SendMessage("NetWorkMessage", "Nothing will ever go harder than this...Maybe...");
             }
         }
         networkView.RPC("AllDevices", RPCMode.All, TimeShow);
-        if (((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).TotalDeadPlayer == ((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).TotalPlayer)
+        if (((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).TotalDeadPlayer == ((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).TotalPlayer)
         {
             print("GameEnded Before RPC");
             networkView.RPC("GameEnding", RPCMode.All);
@@ -249,13 +249,13 @@ public class ZombieSurvive : MonoBehaviour
         position = UperCamera.transform.position;
         position.z = Player.transform.position.z;
         UperCamera.transform.position = position;
-        ((MobileInput)((MonoBehaviour)Player.GetComponent(typeof(MobileInput)))).FreezeY = true;
+        ((MobileInput)Player.GetComponent(typeof(MobileInput))).FreezeY = true;
         PlayerCameraPivot.localRotation = Quaternion.identity;
         for (int i = 0; i < 32; i++)
         {
-            if (((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).PlayerBool[i])
+            if (((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).PlayerBool[i])
             {
-                TotalScore += ((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).Score[i];
+                TotalScore += ((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).Score[i];
             }
         }
     }
@@ -267,10 +267,10 @@ public class ZombieSurvive : MonoBehaviour
         GUI.Label(new Rect(30f, 80f, 300f, 60f), RuntimeServices.op_Addition(RuntimeServices.op_Addition("You Have Made ", Round), " Rounds"), GameEndingGUI);
         for (int i = 0; i < 32; i++)
         {
-            string playerName = ((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).PlayerName[i];
-            if (((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).PlayerBool[i])
+            string playerName = ((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).PlayerName[i];
+            if (((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).PlayerBool[i])
             {
-                int playerScore = ((Server_PosRotMapAnim)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(Server_PosRotMapAnim)))).Score[i];
+                int playerScore = ((Server_PosRotMapAnim)gameObject.GetComponent(typeof(Server_PosRotMapAnim))).Score[i];
                 GUI.Label(new Rect(55f, labelY, 300f, 60f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(playerName, " : "), playerScore), PlayerNameGUI);
                 labelY += 36;
             }
@@ -296,11 +296,11 @@ public class ZombieSurvive : MonoBehaviour
 
     public virtual void SetDifficulty(int TheDifficulty)
     {
-        ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).DefaultFullBlood = ZBHealth[TheDifficulty];
-        ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).ZombieDamage = ZBDamage[TheDifficulty];
-        ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).SpawnRate = ZBSpawnRate[TheDifficulty];
-        ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).DefaultZbPrice = ZBPrice[TheDifficulty];
-        ((ZombieManager)((MonoBehaviour)((Component)this).gameObject.GetComponent(typeof(ZombieManager)))).MaxZombieNum = ZBMax[TheDifficulty];
+        ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).DefaultFullBlood = ZBHealth[TheDifficulty];
+        ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).ZombieDamage = ZBDamage[TheDifficulty];
+        ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).SpawnRate = ZBSpawnRate[TheDifficulty];
+        ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).DefaultZbPrice = ZBPrice[TheDifficulty];
+        ((ZombieManager)gameObject.GetComponent(typeof(ZombieManager))).MaxZombieNum = ZBMax[TheDifficulty];
     }
 
     public virtual void GameIsStarted()

@@ -20,7 +20,7 @@ public class ZombieSurviveSinglePlayer : MonoBehaviour
 	{	
 		// Maps the 1280x720 layout to the real screen. For example, 1920x1080 gives a scale of 1.5
 		// on both axes.
-		scale = new Vector3((float)Screen.width / baseW, (float)Screen.height / baseH, 1);
+		scale = new Vector3(Screen.width / baseW, Screen.height / baseH, 1);
 	}
 
 	void OnGUI()
