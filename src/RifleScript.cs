@@ -194,7 +194,7 @@ public class RifleScript : MonoBehaviour {
 		// false.
 		if (AmmoLeft < fullAmmo && TotalAmmo > 0) {
 			// Loading is static, so every RifleScript shares it and it blocks firing and reloading
-			// on all of them until line 218 runs.
+			// on all of them until the reload finishes.
 			Loading = true;
 			// The sniper scope layers are switched off during the reload and switched back on only
 			// if the scope is still aimed afterward.

@@ -40,7 +40,7 @@ public class TutorialGUI : MonoBehaviour {
 		Color color =GUI.color;
 
 		GUI.color = new Color(color.r, color.g,color.b,Alpha);
-		GUI.DrawTexture(new Rect(0,0,1280,720),TutorialTexture);
+		GUI.DrawTexture(new Rect(0,0,baseW,baseH),TutorialTexture);
 		GUI.color = color;
 		GUI.Label(HideTextRect,"(Tap To Hide The Instruction)");
 		
