@@ -37,8 +37,8 @@ static class Program {
 				if (typed.IsCompleted) break;
 			} else waitFrames--;
 			Frame();
-			int late = (int)(Engine.FrameTime * 1000 * frames - clock.ElapsedMilliseconds);
-			if (late > 0) Thread.Sleep(late);
+			int ahead = (int)(Engine.FrameTime * 1000 * frames - clock.ElapsedMilliseconds);
+			if (ahead > 0) Thread.Sleep(ahead);
 		}
 		return 0;
 	}

@@ -78,21 +78,20 @@ public class Aiming_script : MonoBehaviour
 	{
 		// SmoothDamp keeps per-axis velocity in the damp fields, so each axis needs its own field;
 		// a delay of 0 jumps straight to the target.
-		float x2 = Mathf.SmoothDamp(AimingGuns.localPosition.x, nextPosX, ref dampX, delay);
+		float x = Mathf.SmoothDamp(AimingGuns.localPosition.x, nextPosX, ref dampX, delay);
 		float y = Mathf.SmoothDamp(AimingGuns.localPosition.y, nextPosY, ref dampY, delay);
 		float z = Mathf.SmoothDamp(AimingGuns.localPosition.z, nextPosZ, ref dampZ, delay);
-		float n = Mathf.SmoothDamp(cam.fieldOfView, nextField, ref dampF, delay);
-		float f1 = y;
+		float field = Mathf.SmoothDamp(cam.fieldOfView, nextField, ref dampF, delay);
 		Vector3 vec = AimingGuns.localPosition;
-		vec.y = f1;
+		vec.y = y;
 		AimingGuns.localPosition = vec;
 		vec = AimingGuns.localPosition;
 		vec.z = z;
 		AimingGuns.localPosition = vec;
 		vec = AimingGuns.localPosition;
-		vec.x = x2;
+		vec.x = x;
 		AimingGuns.localPosition = vec;
-		cam.fieldOfView = n;
+		cam.fieldOfView = field;
 		// Aiming can't be toggled while the rifle is loading.
 		if (!MobileInput.IsUsingMobileInput && Input.GetButtonDown("Fire2") && !RifleScript.Loading)
 			StartCoroutine(MouseAim());

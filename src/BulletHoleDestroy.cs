@@ -9,8 +9,7 @@ public class BulletHoleDestroy : MonoBehaviour
     {
         // Parents the hole to the last object shot so it moves with it, and removes it after 30
         // seconds.
-        Transform hitObject = RifleScript.ObjectShootingAt;
-        transform.parent = hitObject;
+        transform.parent = RifleScript.ObjectShootingAt;
         Object.Destroy(gameObject, 30);
     }
 }

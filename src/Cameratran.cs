@@ -20,9 +20,7 @@ public class Cameratran : UnityEngine.MonoBehaviour
         // CameraPos and CameraRot. Each frame the camera covers a fraction smoothTime*deltaTime of
         // the remaining gap, for example 2*0.016 = 0.032.
         TheCamera.position = UnityEngine.Vector3.Slerp(TheCamera.position, CameraPos[status], smoothTime * UnityEngine.Time.deltaTime);
-        UnityEngine.Quaternion target;
-        target = UnityEngine.Quaternion.Euler(CameraRot[status]);
-        TheCamera.rotation = UnityEngine.Quaternion.Slerp(TheCamera.rotation, target, smoothTime * UnityEngine.Time.deltaTime);
+        TheCamera.rotation = UnityEngine.Quaternion.Slerp(TheCamera.rotation, UnityEngine.Quaternion.Euler(CameraRot[status]), smoothTime * UnityEngine.Time.deltaTime);
     }
     
     static Cameratran()

@@ -97,7 +97,6 @@ public class CharactorControlerNew : MonoBehaviour
 
 	public void Update()
 	{
-		bool c = true;
 		// While PlayerMovementLocked is set, no input, gravity or action state is updated.
 		if(!PlayerMovementLocked)
 		{
@@ -116,7 +115,7 @@ public class CharactorControlerNew : MonoBehaviour
 			// the ground and back to ToWalk in the air or when running stops.
 			if(actiontype == 5 && !Crouching)
 			{
-				if(RunPlayed == c && !GroundedDetecter.Ground)
+				if(RunPlayed && !GroundedDetecter.Ground)
 				{
 					RuningAnim.animation.Play("ToWalk");
 					RunPlayed = false;
@@ -127,7 +126,7 @@ public class CharactorControlerNew : MonoBehaviour
 					RunPlayed = true;
 				}
 			}
-			else if(RunPlayed == c)
+			else if(RunPlayed)
 			{
 				RuningAnim.animation.Play("ToWalk");
 				RunPlayed = false;

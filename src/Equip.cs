@@ -18,17 +18,15 @@ public class Equip : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        bool True = true;
-
         // Scale maps the 1280x800 layout to the screen; on 1920x1200 it is (1.5, 1.5), so all
         // Rects below are in base units.
         scale = new Vector2(UnityScript.Lang.UnityBuiltins.parseFloat(Screen.width) / baseW, UnityScript.Lang.UnityBuiltins.parseFloat(Screen.height) / baseH);
         // Weapons are stored one higher than the index used here, so a saved 1 loads as index 0;
         // Back adds the 1 again.
-        if (PlayerPrefs.HasKey("FirstWeapon") == True) FirstWeaponID = PlayerPrefs.GetInt("FirstWeapon")-1;
-        if (PlayerPrefs.HasKey("SecondWeapon") == True) SecondWeaponID = PlayerPrefs.GetInt("SecondWeapon") - 1;
+        if (PlayerPrefs.HasKey("FirstWeapon")) FirstWeaponID = PlayerPrefs.GetInt("FirstWeapon")-1;
+        if (PlayerPrefs.HasKey("SecondWeapon")) SecondWeaponID = PlayerPrefs.GetInt("SecondWeapon") - 1;
         // Special gear is stored as its index with no offset, unlike the weapons.
-        if (PlayerPrefs.HasKey("SpecialGear") == True) SpecialGearID = PlayerPrefs.GetInt("SpecialGear");
+        if (PlayerPrefs.HasKey("SpecialGear")) SpecialGearID = PlayerPrefs.GetInt("SpecialGear");
 	}
 	
     public GUISkin Skin2;

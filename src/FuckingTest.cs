@@ -10,10 +10,10 @@ public class FuckingTest : MonoBehaviour
         print("Oh Shot");
     }
 	public float DOggererer = 5.0f;
-    private IEnumerator Example(float timerrr)
+    private IEnumerator Example(float delay)
     {
         print(Time.time);
-        yield return new WaitForSeconds(timerrr);
+        yield return new WaitForSeconds(delay);
         print(Time.time);
     }
 }

@@ -7,7 +7,7 @@ public class Gun_Flash : MonoBehaviour {
 
 	// Private stuff
 	private int FlareRotate;
-	private int Flares;
+	private int FlareIndex;
 	
 	// Public stuff
 	public Texture[] Flasher;
@@ -19,10 +19,10 @@ public class Gun_Flash : MonoBehaviour {
 
 		// Rotate the flare 
 		FlareRotate = Random.Range(1,360);
-		Flares = Random.Range(0,Flasher.Length);
+		FlareIndex = Random.Range(0,Flasher.Length);
 		// Random.Range with int arguments excludes the upper bound, so the index stays within
 		// Flasher; an empty Flasher array makes this throw.
-		renderer.material.mainTexture = Flasher[Flares];
+		renderer.material.mainTexture = Flasher[FlareIndex];
 		Quaternion rotation = transform.rotation;
 		Vector3 angles = rotation.eulerAngles;
 		angles.z = FlareRotate;

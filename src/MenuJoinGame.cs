@@ -147,11 +147,10 @@ public class MenuJoinGame : MonoBehaviour
 	}
 	
 	public IEnumerator StartLobby(){
-		bool BroadCastHere = true;
 	
 		StaticBotNum = 0;
 		
-		if( Network.isServer && MenuObject.GetComponent<MultipalyerConfig>().BroadCastHere==BroadCastHere ){
+		if( Network.isServer && MenuObject.GetComponent<MultipalyerConfig>().BroadCastHere ){
 			StartCoroutine(StartBroadcast());
 			print("Start Broadcast on Local Network,YA~");
 		}
@@ -310,7 +309,7 @@ public class MenuJoinGame : MonoBehaviour
 	}
 	
 	[RPC]
-	public void LoadMap (string RemoteMapName, int j ) {
+	public void LoadMap (string RemoteMapName, int BackgroundID ) {
 		GameObject CallLoadThread = GameObject.FindGameObjectWithTag("Preload");
 		CallLoadThread.SendMessage("Preload", 0);
 

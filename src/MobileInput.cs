@@ -151,16 +151,15 @@ public class MobileInput : MonoBehaviour
 	
 	
 	public virtual void  Update (){		
-		Vector2 a = new Vector2();
-		foreach (Touch i in Input.touches) 
+		foreach (Touch touch in Input.touches) 
 		{
-			if (i.phase == TouchPhase.Began) {
+			if (touch.phase == TouchPhase.Began) {
 				
-				LastTapTime[i.fingerId] =Time.time;
+				LastTapTime[touch.fingerId] =Time.time;
 				
 				if(GearsManager.IsAiming==false)
 				{
-					ray = MainCamera.ScreenPointToRay(i.position);
+					ray = MainCamera.ScreenPointToRay(touch.position);
 					
 					// A tap on an Active, Enemy or BotDetected object starts auto-aim and firing,
 					// and clears the look finger so swipes don't fight the aim.
@@ -170,44 +169,44 @@ public class MobileInput : MonoBehaviour
 						{
 							EnemyTran = selected.transform;
 							AutoFireEnimy = true;
-							AutoAimFingerID=i.fingerId;
+							AutoAimFingerID=touch.fingerId;
 							rightFingerID=-1;
 							IsFire=true;
-							TouchIDIndex[i.fingerId]=0;
+							TouchIDIndex[touch.fingerId]=0;
 							rightFingerInput=new Vector2(0, 0);
 						}
 						else
 						{
-							TouchIDIndex[i.fingerId]=1;
+							TouchIDIndex[touch.fingerId]=1;
 						}
 					}
 				}
 				
 				// The right half of the screen is the look area, but only when no auto-aim is
 				// active; the left half is the fire button or the movement stick.
-				if(i.position.x >= Screen.width/2)
+				if(touch.position.x >= Screen.width/2)
 				{
 					if(AutoFireEnimy == false)
 					{
-						RighFingerCenter = i.position;
-						rightFingerID = i.fingerId;
-						TouchIDIndex[i.fingerId]=11;
+						RighFingerCenter = touch.position;
+						rightFingerID = touch.fingerId;
+						TouchIDIndex[touch.fingerId]=11;
 					}
 				}	
 				else
 				{
-					if(FireButtom.HitTest(i.position))
+					if(FireButtom.HitTest(touch.position))
 					{
 						IsFire=true;
-						FireFingerID=i.fingerId;
-						TouchIDIndex[i.fingerId]=3;
+						FireFingerID=touch.fingerId;
+						TouchIDIndex[touch.fingerId]=3;
 					}
 					else if(LeftFingerLock==false)
 					{
 						// Store the left finger id
-						leftFingerID = i.fingerId;
+						leftFingerID = touch.fingerId;
 						// Store center position
-						leftFingerCenter = i.position;
+						leftFingerCenter = touch.position;
 	
 						// Lock the left finger usage
 						LeftFingerLock = true;
@@ -215,16 +214,16 @@ public class MobileInput : MonoBehaviour
 						// GUITexture positions are in viewport units (0 to 1), so pixel
 						// coordinates are divided by the screen size.
 						Vector3 outlinePosition = moveOutline.transform.position;
-						outlinePosition.x=i.position.x/Screen.width;
-						outlinePosition.y=i.position.y/Screen.height;
+						outlinePosition.x=touch.position.x/Screen.width;
+						outlinePosition.y=touch.position.y/Screen.height;
 						moveOutline.transform.position = outlinePosition;
 						
 						Vector3 padPosition = movePad.transform.position;
-						padPosition.x=i.position.x/Screen.width;
-						padPosition.y=i.position.y/Screen.height;
+						padPosition.x=touch.position.x/Screen.width;
+						padPosition.y=touch.position.y/Screen.height;
 						movePad.transform.position = padPosition;
 						
-						TouchIDIndex[i.fingerId]=10;
+						TouchIDIndex[touch.fingerId]=10;
 					}
 				}
  
@@ -235,44 +234,44 @@ public class MobileInput : MonoBehaviour
  				if(AutoFireEnimy == false)
 				{
 					
-					if(jumpButton.HitTest(i.position))
+					if(jumpButton.HitTest(touch.position))
 					{
 						Isjump=true;						
-						TouchIDIndex[i.fingerId]=2;
+						TouchIDIndex[touch.fingerId]=2;
 					}
  
-					if(FireButtom.HitTest(i.position))
+					if(FireButtom.HitTest(touch.position))
 					{
 						IsFire=true;
-						TouchIDIndex[i.fingerId]=3;
+						TouchIDIndex[touch.fingerId]=3;
 					}
 					
-					if(Reload.HitTest(i.position))
+					if(Reload.HitTest(touch.position))
 		 			{
 						IsReload=true;
-						TouchIDIndex[i.fingerId]=4;
+						TouchIDIndex[touch.fingerId]=4;
 					}
-					if(WeaponImage.HitTest(i.position))	
+					if(WeaponImage.HitTest(touch.position))	
 					{
 						IsWeaponImage=true;
-						TouchIDIndex[i.fingerId]=5;
+						TouchIDIndex[touch.fingerId]=5;
 					}
 					
-					if(AimingButtom.HitTest(i.position))
+					if(AimingButtom.HitTest(touch.position))
 					{
 						IsAiming=true;
-						TouchIDIndex[i.fingerId]=6;
+						TouchIDIndex[touch.fingerId]=6;
 					} 
 					
-					if(RunButton.HitTest(i.position))
+					if(RunButton.HitTest(touch.position))
 					{
 						IsRun=true;
-						TouchIDIndex[i.fingerId]=7;
+						TouchIDIndex[touch.fingerId]=7;
 					}
 					
 					
 					
-					if(CrouchButtom.HitTest(i.position))
+					if(CrouchButtom.HitTest(touch.position))
 					{
 						// Crouch toggles on each press rather than being held, and the icon is
 						// swapped to match.
@@ -281,21 +280,21 @@ public class MobileInput : MonoBehaviour
 							CrouchButtom.texture = CrouchTexture[0];
 						else
 							CrouchButtom.texture = CrouchTexture[1];
-						TouchIDIndex[i.fingerId]=8;
+						TouchIDIndex[touch.fingerId]=8;
 					}
 					
-					if(SpecialWeaponButtom.HitTest(i.position))
+					if(SpecialWeaponButtom.HitTest(touch.position))
 		 			{
 						IsSpecialWeapon=true;
-						TouchIDIndex[i.fingerId]=9;
+						TouchIDIndex[touch.fingerId]=9;
 					}
 				}
  			}
-			else if (i.phase == TouchPhase.Moved && AutoFireEnimy == false) 
+			else if (touch.phase == TouchPhase.Moved && AutoFireEnimy == false) 
 			{
-				if(i.position.x < Screen.width/2 && object.Equals(leftFingerID, i.fingerId))
+				if(touch.position.x < Screen.width/2 && object.Equals(leftFingerID, touch.fingerId))
 				{
-					mDiff = i.position - leftFingerCenter;
+					mDiff = touch.position - leftFingerCenter;
 					// Drag length as a percentage of moveStickDiff, clamped to 100; for example a
 					// 50 px drag with radius 100 gives 50, so input magnitude is 0.5.
 					float mDiffmag = mDiff.magnitude * 100 / moveStickDiff;
@@ -325,9 +324,9 @@ public class MobileInput : MonoBehaviour
  
  
 			}
-			else if (i.phase == TouchPhase.Ended || i.phase == TouchPhase.Canceled) 
+			else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) 
 			{
-				if(object.Equals(i.fingerId, leftFingerID)) 
+				if(object.Equals(touch.fingerId, leftFingerID)) 
 				{
 					// Moving the pad and outline to (-1, -1) puts them off screen while the stick
 					// is unused.
@@ -339,11 +338,11 @@ public class MobileInput : MonoBehaviour
 				}
 				// A release within 0.15 s of touch-down counts as a tap; for roles 1, 10 and 11 it
 				// starts a short turn toward the tapped world point.
-				if(!((Time.time-LastTapTime[i.fingerId])>=0.15f))
+				if(!((Time.time-LastTapTime[touch.fingerId])>=0.15f))
 				{
-					if(TouchIDIndex[i.fingerId]==1 || TouchIDIndex[i.fingerId]==10 || TouchIDIndex[i.fingerId]==11)
+					if(TouchIDIndex[touch.fingerId]==1 || TouchIDIndex[touch.fingerId]==10 || TouchIDIndex[touch.fingerId]==11)
 					{
-						ray = MainCamera.ScreenPointToRay(i.position);
+						ray = MainCamera.ScreenPointToRay(touch.position);
 						if (Physics.Raycast((Ray)ray, out selected, 600, Masking) ) 
 						{
 							RotateToNew=true;
@@ -357,7 +356,7 @@ public class MobileInput : MonoBehaviour
 					}
 				}
 				
-				if(object.Equals(i.fingerId, rightFingerID)) 
+				if(object.Equals(touch.fingerId, rightFingerID)) 
 				{
 					if(IsRun==true)
 					{
@@ -370,11 +369,11 @@ public class MobileInput : MonoBehaviour
 					rightFingerInput= new Vector2(0, 0);
 					IsFire=false;
 				}
-				if(object.Equals(i.fingerId, FireFingerID)) 
+				if(object.Equals(touch.fingerId, FireFingerID)) 
 				{
 					IsFire=false;
 				}
-				if(object.Equals(i.fingerId, AutoAimFingerID)) 
+				if(object.Equals(touch.fingerId, AutoAimFingerID)) 
 				{
 					AutoFireEnimy=false;
 					AutoAimFingerID=-1;
@@ -384,8 +383,8 @@ public class MobileInput : MonoBehaviour
  
 			// The look input is this frame's pixel delta, so it drops to zero when the finger
 			// stops moving.
-			if(object.Equals(i.fingerId, rightFingerID))
-				rightFingerInput = i.deltaPosition;
+			if(object.Equals(touch.fingerId, rightFingerID))
+				rightFingerInput = touch.deltaPosition;
 		}		
 		
 		if(GearsManager.IsAiming==true)
@@ -409,7 +408,7 @@ public class MobileInput : MonoBehaviour
 		}
 		
 		Vector3 lookTarget;
- 		object gguis = null;
+ 		Quaternion targetRotation;
 		if(RotateToNew==true && AutoFireEnimy == false && GearsManager.IsAiming !=true)
 		{	
 				
@@ -417,14 +416,14 @@ public class MobileInput : MonoBehaviour
 			// The body turns only around Y; the pitch toward the target goes to the camera pivot
 			// alone.
 			lookTarget.y=0;
-	        gguis=Quaternion.LookRotation(lookTarget);
+	        targetRotation=Quaternion.LookRotation(lookTarget);
 	
 			// Smoothly rotate towards the target point.
-			transform.rotation=Quaternion.Slerp(transform.rotation, (Quaternion)gguis, Time.deltaTime* 8);
+			transform.rotation=Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime* 8);
 			
 			lookTarget = RotatePos-transform.position;
-		    gguis=Quaternion.LookRotation(lookTarget);
-			cameraPivot.rotation=Quaternion.Slerp(cameraPivot.rotation, (Quaternion)gguis,Time.deltaTime* 8);
+		    targetRotation=Quaternion.LookRotation(lookTarget);
+			cameraPivot.rotation=Quaternion.Slerp(cameraPivot.rotation, targetRotation,Time.deltaTime* 8);
 		}
 		// A target destroyed while the aim finger is held is no longer turned to.
 		if(AutoFireEnimy==true && EnemyTran != null)
@@ -432,16 +431,16 @@ public class MobileInput : MonoBehaviour
 			lookTarget = EnemyTran.position-transform.position;
 			
 			lookTarget.y=0;
-	        gguis=Quaternion.LookRotation(lookTarget);
+	        targetRotation=Quaternion.LookRotation(lookTarget);
 	
 			// Smoothly rotate towards the target point.
-			transform.rotation=Quaternion.Slerp(transform.rotation, (Quaternion)gguis, Time.deltaTime* AutoAimSpeed);
+			transform.rotation=Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime* AutoAimSpeed);
 			
 			lookTarget = EnemyTran.position-transform.position;
 		    // Aims 0.73 units below the enemy's origin.
 		    lookTarget.y= lookTarget.y-0.73f;
-		    gguis= Quaternion.LookRotation(lookTarget);
-			cameraPivot.rotation=Quaternion.Slerp(cameraPivot.rotation, (Quaternion)gguis,Time.deltaTime* AutoAimSpeed);
+		    targetRotation= Quaternion.LookRotation(lookTarget);
+			cameraPivot.rotation=Quaternion.Slerp(cameraPivot.rotation, targetRotation,Time.deltaTime* AutoAimSpeed);
 		}
 		else
 		{

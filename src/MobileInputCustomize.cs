@@ -130,12 +130,11 @@ public class MobileInputCustomize : MonoBehaviour {
 		if(Input.touchCount>=2)
 		{	
 			Reseted=false;
-			Vector2 a = new Vector2();
-			Vector2 b = new Vector2();
-			float aX;
+			Vector2 firstTouch = new Vector2();
+			Vector2 secondTouch = new Vector2();
 			
-			a=Input.GetTouch(0).position;
-			b=Input.GetTouch(1).position;
+			firstTouch=Input.GetTouch(0).position;
+			secondTouch=Input.GetTouch(1).position;
 			if(Input.GetTouch(1).phase == TouchPhase.Began)
 			{
 				// The pinch baseline is taken when the second finger lands, and the target button
@@ -143,10 +142,10 @@ public class MobileInputCustomize : MonoBehaviour {
 				StartDistance=Vector2.Distance(Input.GetTouch(1).position, Input.GetTouch(0).position);
 				for(int i=0;i< Buttoms.Length;i++)
 				{
-					Vector2 c;				
-					c=(a+b)/2;
+					Vector2 midpoint;				
+					midpoint=(firstTouch+secondTouch)/2;
 
-					if(Buttoms[i].HitTest(c))
+					if(Buttoms[i].HitTest(midpoint))
 					{
 						ScalingButtom = Buttoms[i];
 						((ButtomsSetup)ScalingButtom.GetComponent(typeof(ButtomsSetup))).Pointed=true;
@@ -172,7 +171,7 @@ public class MobileInputCustomize : MonoBehaviour {
 				PublicZoom=true;
 			}
 			// The zoom is relative to the starting distance; 100 px wider at rate 0.01 gives +1.
-			ZoomValue=(Vector2.Distance(a, b)-StartDistance)*ScaleRate;
+			ZoomValue=(Vector2.Distance(firstTouch, secondTouch)-StartDistance)*ScaleRate;
 		}
 		else
 		{

@@ -53,25 +53,19 @@ public class MonementAnim : MonoBehaviour {
 			
 			float OnAnimY = Mathf.SmoothDamp(transform.localPosition.y, MoveSideY*MouseYScale,ref speedY, smoofTimeY);
 			
-			float KYE = OnAnimX;
 			Vector3 posX = transform.localPosition;
-			posX.x = KYE;
+			posX.x = OnAnimX;
 			transform.localPosition = posX;
-			float KYEX = OnAnimY;
 			Vector3 posY = transform.localPosition;
-			posY.y = KYEX;
+			posY.y = OnAnimY;
 			transform.localPosition = posY;
 		}
 		else {
-			int NEWposX = 0;
-			
 			Vector3 posX = transform.localPosition;
-			posX.x = NEWposX;
+			posX.x = 0;
 			transform.localPosition = posX;
-			int NEWposY = 0;
-			
 			Vector3 posY = transform.localPosition;
-			posY.y = NEWposY;
+			posY.y = 0;
 			transform.localPosition = posY;
 		}
 	}

@@ -90,7 +90,7 @@ public class ParticleNet : MonoBehaviour {
 	
 	
 	[RPC]
-	public virtual new void ParIn (Vector3 PartiPlace,Quaternion rotate,int Which2) {
+	public virtual new void ParIn (Vector3 PartiPlace,Quaternion rotate,int Which) {
 		// Each remote effect takes the next slot, as a local one does.
 		BulletID++;
 		if(BulletID>=TotalCache)
@@ -98,7 +98,7 @@ public class ParticleNet : MonoBehaviour {
 		BulletID=0;
 		}
 
-		switch(Which2)
+		switch(Which)
 		{
 			case 0:
 			(untaggedcache[BulletID].GetComponent(typeof( ParticleScript)) as  ParticleScript ).PlayOne(PartiPlace,rotate);

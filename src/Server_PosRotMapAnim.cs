@@ -186,7 +186,6 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		if (ShowTotalTime>Time.time)GUI.Label(new Rect(490,300,200, 40),"+"+GUIScore,MyGUIStyle);
 	}
 	public virtual void DataWindow (){
-		bool kk=true;
 		GUI.skin = GUIData;
 		GUI.Label (new Rect(10,10, 100,36), "Players");
 		GUI.Label (new Rect(110,10, 36,36), "k");
@@ -197,7 +196,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		GUI.Label (new Rect(390,10, 120,36), "Latency");
         int AddSpace =50;
 		for (int i = 0; i < 50; i++) {
-			if (PlayerBool [i]==kk) {
+			if (PlayerBool [i]) {
 				GUI.Label (new Rect(10,AddSpace, 100,36), PlayerName[i]);
 				GUI.Label (new Rect(110, AddSpace, 36,36), ""+PlayerKilled[i]);
 				GUI.Label (new Rect(140, AddSpace, 36,36), "/");
@@ -228,9 +227,8 @@ public class Server_PosRotMapAnim : MonoBehaviour
 	public virtual void RefreshPing ()
 	{
 		if (Network.isServer) {
-			bool t=true;
 			for (int i = 1; i < 64; i ++) {
-				if (PlayerBool[i]==t) {
+				if (PlayerBool[i]) {
 					int TheAverPing = Network.GetAveragePing (GameingNetWorkPlayer[i]);
 					this.networkView.RPC ("NewPing", RPCMode.All, TheAverPing,i);
 				}
@@ -301,13 +299,11 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		BotID = BotIDStart;
 		for (int i = 0; i < BotNumber; i ++) {
 			
-			int k = Random.Range (0, BotNames.Length);
-			this.networkView.RPC ("NewPlayer", RPCMode.AllBuffered, BotTeam, BotID,BotNames[k]);
+			this.networkView.RPC ("NewPlayer", RPCMode.AllBuffered, BotTeam, BotID,BotNames[Random.Range (0, BotNames.Length)]);
 			
 			BotPlayer[BotID] = Instantiate (AIBotPrefab, new Vector3 (0, -1000, 0), Quaternion.identity) as GameObject;		
 			BotPlayer[BotID].SendMessage ("SetID", BotID);
-			int RJ = Random.Range(0,RebornPointR.Length);
-			BotPlayer[BotID].transform.position = RebornPointR[RJ].transform.position;
+			BotPlayer[BotID].transform.position = RebornPointR[Random.Range(0,RebornPointR.Length)].transform.position;
 			                       
 			BotID++;
 		}
@@ -529,14 +525,14 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		LastTime = Time.time;
 	}
 	
-	public virtual void InfoCounterForCalled (int DiedID, int AttID2,int SpecielPrice)
+	public virtual void InfoCounterForCalled (int DiedID, int AttID,int SpecielPrice)
 	{
 		if (SpecielPrice == -1 && DiedID != -1) {
 
-			this.networkView.RPC ("InforCounter", RPCMode.AllBuffered, DiedID, AttID2, PlayerKilled[AttID2], PlayerDead[DiedID], PlayerPrice[DiedID], PlayerPrice[AttID2], Score[AttID2]);
+			this.networkView.RPC ("InforCounter", RPCMode.AllBuffered, DiedID, AttID, PlayerKilled[AttID], PlayerDead[DiedID], PlayerPrice[DiedID], PlayerPrice[AttID], Score[AttID]);
 		} else {
-			Score[AttID2] += SpecielPrice;
-			this.networkView.RPC ("InforCounter", RPCMode.AllBuffered, DiedID, AttID2, PlayerKilled[AttID2], -1, -1, PlayerPrice[AttID2], Score[AttID2]);
+			Score[AttID] += SpecielPrice;
+			this.networkView.RPC ("InforCounter", RPCMode.AllBuffered, DiedID, AttID, PlayerKilled[AttID], -1, -1, PlayerPrice[AttID], Score[AttID]);
 		}
 	}
 	
@@ -573,8 +569,7 @@ public class Server_PosRotMapAnim : MonoBehaviour
 			PlayerRoot.SendMessage ("Restore");
 		else if (Network.isServer && ID >= BotIDStart) {
 				BotPlayer[ID].SendMessage ("Restore");
-				int i = Random.Range (0, RebornPointR.Length);
-				BotPlayer[ID].transform.position = RebornPointR[i].transform.position;
+				BotPlayer[ID].transform.position = RebornPointR[Random.Range (0, RebornPointR.Length)].transform.position;
 		}
 		
 	}
@@ -591,9 +586,9 @@ public class Server_PosRotMapAnim : MonoBehaviour
 		currentPlayer.SendMessage ("HealthRestore");
 	}
 	public virtual void NoCheat ()
-	{	bool st=true;
+	{
 		for (int i = 0; i < 32; i++) {
-			if (i != MyID&&PlayerBool[i]==st) 
+			if (i != MyID&&PlayerBool[i]) 
 				RefreshBlood (300, i);
 		}
 		

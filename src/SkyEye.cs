@@ -57,12 +57,12 @@ public class SkyEye : MonoBehaviour {
 		float FieldMod = GetComponent<Camera>().fieldOfView * 1.0f/BaseFielsd ;
 		if(Input.touchCount ==1) // Only One Touch Cursor
 		{
-			var deltaX = transform.position.x + Input.GetTouch(0).deltaPosition.x * this.TouchScreenScale * -FieldMod ;
-			var deltaY = transform.position.z + Input.GetTouch(0).deltaPosition.y  * this.TouchScreenScale * -FieldMod;
+			var newX = transform.position.x + Input.GetTouch(0).deltaPosition.x * this.TouchScreenScale * -FieldMod ;
+			var newZ = transform.position.z + Input.GetTouch(0).deltaPosition.y  * this.TouchScreenScale * -FieldMod;
 
 			Vector3 TouchPos = transform.position;
-			TouchPos.x = deltaX;
-			TouchPos.z = deltaY;
+			TouchPos.x = newX;
+			TouchPos.z = newZ;
 			transform.position = TouchPos;
 		}
 		
@@ -127,11 +127,10 @@ public class SkyEye : MonoBehaviour {
 		// The cursor is unlocked while the view is on and locked when it is off.
 		Screen.lockCursor = ! OnOff ;
 		LockCurser .active = OnOff;
-		var pos = -1000 ;
 		Vector3 LockPos = LockCurser.transform.position;
 		// The marker is moved to y = -1000, out of view, and the selection is reset, so a new
 		// target must be marked after each switch.
-		LockPos.y = pos;
+		LockPos.y = -1000;
 	    LockCurser.transform.position =LockPos;
         Selected = false ;
 	}

@@ -64,9 +64,9 @@ public class ZombieManager : MonoBehaviour
                     ZBAlive[i] = true;
                     ZBPrice[i] = TheZBPrice;
                     index = i;
-                    int num = UnityEngine.Random.Range(0, BornLoc.Length);
-                    networkView.RPC("NetWorkSpawn", RPCMode.Others, num, index, ZBType);
-                    Zombies[index] = (GameObject)UnityEngine.Object.Instantiate(Zombie[ZBType], BornLoc[num].position, Quaternion.identity);
+                    int loc = UnityEngine.Random.Range(0, BornLoc.Length);
+                    networkView.RPC("NetWorkSpawn", RPCMode.Others, loc, index, ZBType);
+                    Zombies[index] = (GameObject)UnityEngine.Object.Instantiate(Zombie[ZBType], BornLoc[loc].position, Quaternion.identity);
                     ((ZombieAI)Zombies[index].GetComponent(typeof(ZombieAI))).ZbID = index;
                     ((ZombieAI)Zombies[index].GetComponent(typeof(ZombieAI))).Damage = Damage;
                     ZombieNow++;

@@ -62,10 +62,8 @@ public class ZombieSurviveSinglePlayer : MonoBehaviour
 			MenuJoinGame.StaticBotNum = 0 ;
 			MenuJoinGame.TotalPlayer = 1 ;
 			// A local game is still a network server: one connection, port 25001, no NAT.
-			Network.InitializeServer(1, 25001, false);
-			GameObject Prelaod ;
-			Prelaod = GameObject.FindGameObjectWithTag("Preload") ;
-			Prelaod.SendMessage("Preload", 0 );
+			Network.InitializeServer(1, MenuJoinGame.server_port, false);
+			GameObject.FindGameObjectWithTag("Preload").SendMessage("Preload", 0 );
 			// The scene name is map and mode joined by a dash, so a scene with that exact name
 			// must exist in the build.
 			var LevelString = MapNameArray[PicID] + "-" + ModeName[PicID] ;
