@@ -14,11 +14,9 @@ namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float fieldOfView { get; set; } = 60;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000;
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-		public float depth { get; set; }
 
 		/// <summary>The first enabled camera of an active object tagged "MainCamera".</summary>
 		public static Camera main {
@@ -64,7 +62,6 @@ namespace UnityEngine {
 		readonly Animation owner;
 		float t, spd = 1, stamp, stopAt = -1;
 		bool on;
-		WrapMode wrap;
 
 		internal AnimationState(Animation owner, string name, AnimationClip clip) { this.owner = owner; this.name = name; this.clip = clip; stamp = Time.time; }
 
@@ -72,13 +69,12 @@ namespace UnityEngine {
 		public AnimationClip clip { get; }
 		public float length { get { return clip.length; } }
 		public float weight { get; set; }
-		public WrapMode wrapMode { get { return wrap; } set { Sync(); wrap = value; } }
 		public float speed { get { Sync(); return spd; } set { Sync(); spd = value; } }
 		public float time { get { Sync(); return t; } set { Sync(); t = value; } }
 		public bool enabled { get { Sync(); return on; } set { Sync(); on = value; stopAt = -1; } }
 
 		WrapMode Mode() {
-			var m = wrap != WrapMode.Default ? wrap : clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
+			var m = clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
 			return m == WrapMode.Default ? WrapMode.Once : m;
 		}
 
@@ -104,14 +100,13 @@ namespace UnityEngine {
 	}
 
 	public class Animation : Behaviour {
-		/// <summary>The default clip, played by Play().</summary>
+		/// <summary>The default clip.</summary>
 		public AnimationClip clip;
 		public WrapMode wrapMode;
 		// The clips the host gave (AddClip), kept so Instantiate copies them; the states are this copy's own.
 		[SerializeField] List<AnimationClip> clipList = new List<AnimationClip>();
 		[SerializeField] List<string> clipNames = new List<string>();
 		[NonSerialized] List<AnimationState> stateList;
-		[NonSerialized] string last;
 		/// <summary>Host: the names of the states played (Play, CrossFade), in order.</summary>
 		public readonly List<string> Played = new List<string>();
 
@@ -140,14 +135,6 @@ namespace UnityEngine {
 		public AnimationState this[string name] { get { return States().FirstOrDefault(s => s.name == name); } }
 
 		public bool isPlaying { get { return States().Any(s => s.enabled); } }
-		/// <summary>Host: the name of the state playing (the last one started if it still plays), or null.</summary>
-		public string playing {
-			get {
-				var s = last == null ? null : this[last];
-				if (s != null && s.enabled) return last;
-				return States().FirstOrDefault(x => x.enabled)?.name;
-			}
-		}
 
 		AnimationState Find(string name) {
 			var s = this[name];
@@ -155,14 +142,12 @@ namespace UnityEngine {
 			return s;
 		}
 
-		public bool Play() { return clip != null && Play(clip.name); }
 		/// <summary>Stops the other states and plays this one on from its time (Rewind restarts it).</summary>
 		public bool Play(string animation) {
 			var s = Find(animation);
 			if (s == null) return false;
 			foreach (var o in States()) if (o != s) o.Stop();
 			s.Start();
-			last = animation;
 			Played.Add(animation);
 			return true;
 		}
@@ -173,13 +158,10 @@ namespace UnityEngine {
 			if (s == null) return;
 			foreach (var o in States()) if (o != s) o.FadeOut(fadeLength);
 			s.Start();
-			last = animation;
 			Played.Add(animation);
 		}
 		/// <summary>Stopping also rewinds, as in the engine.</summary>
-		public void Stop() { foreach (var s in States()) s.Stop(); }
 		public void Stop(string name) { this[name]?.Stop(); }
-		public void Rewind() { foreach (var s in States()) s.time = 0; }
 		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0; }
 	}
 
@@ -214,7 +196,6 @@ namespace UnityEngine {
 			startedAt = Time.time;
 			Played.Add(clip);
 		}
-		public void Stop() { current = null; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) Played.Add(clip); }
 	}
@@ -244,9 +225,6 @@ namespace UnityEngine {
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return textures.TryGetValue(propertyName, out var t) ? t : null; }
-		// By property id: which property an id names is the engine's own business, so an id is kept apart from the names.
-		public void SetTexture(int nameID, Texture texture) { SetTexture("#" + nameID, texture); }
-		public Texture GetTexture(int nameID) { return GetTexture("#" + nameID); }
 	}
 
 	public class Renderer : Component {
@@ -254,7 +232,6 @@ namespace UnityEngine {
 		Material shared;
 		[NonSerialized] bool own;
 
-		public Material sharedMaterial { get { return shared; } set { shared = value; own = false; } }
 		/// <summary>This renderer's own copy of the shared material, made on first use as in the engine.</summary>
 		public Material material {
 			get {
@@ -269,7 +246,6 @@ namespace UnityEngine {
 
 	public class GUITexture : Behaviour {
 		public Texture texture;
-		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset;
 
 		/// <summary>True when a screen point lies inside pixelInset, offset by the transform's position times the screen size.</summary>
@@ -289,6 +265,5 @@ namespace UnityEngine {
 		/// <summary>Host: how many particles Emit was asked for.</summary>
 		public int Emitted;
 		public void Emit() { Emitted++; }
-		public void Emit(int count) { Emitted += count; }
 	}
 }

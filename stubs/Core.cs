@@ -46,7 +46,6 @@ namespace UnityEngine {
 		public override int GetHashCode() { return instanceID; }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Instantiate(original, position, rotation, true); }
-		public static Object Instantiate(Object original) { return Engine.Instantiate(original, Vector3.zero, Quaternion.identity, false); }
 		public static void Destroy(Object obj) { Engine.Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
 		/// <summary>The components of that type on the scene's active objects.</summary>
@@ -61,14 +60,10 @@ namespace UnityEngine {
 		internal bool prefab;
 		string objTag = "Untagged";
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) {
 			this.name = name;
 			Attach(new Transform());
 			Engine.Register(this);
-		}
-		public GameObject(string name, params Type[] components) : this(name) {
-			foreach (var t in components) AddComponent(t);
 		}
 
 		internal void Attach(Component c) {
@@ -114,10 +109,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) {
-			foreach (var c in components) if (c.GetType().Name == type && !c.destroyed) return c;
-			return null;
-		}
 		public Component GetComponentInChildren(Type type) {
 			if (!activeInHierarchy) return null;
 			var c = GetComponent(type);
@@ -147,7 +138,6 @@ namespace UnityEngine {
 			if (!Messages.SendTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
 			bool received = false;
@@ -191,21 +181,16 @@ namespace UnityEngine {
 		public Animation animation { get { return owner.animation; } }
 		public AudioSource audio { get { return owner.audio; } }
 		public Renderer renderer { get { return owner.renderer; } }
-		public GUITexture guiTexture { get { return owner.guiTexture; } }
 		public NetworkView networkView { get { return owner.networkView; } }
 		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { owner.SendMessageUpwards(methodName); }
 		public void SendMessageUpwards(string methodName, object value) { owner.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { owner.SendMessageUpwards(methodName, value, options); }
 	}
 
 	public class Behaviour : Component {

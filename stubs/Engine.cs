@@ -441,7 +441,6 @@ namespace UnityEngine {
 		public static string loadedLevelName { get; internal set; } = "";
 		/// <summary>The platform the game runs on: a desktop player, unless the host sets a touch one (Android, IPhonePlayer).</summary>
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-		public static bool isPlaying { get { return true; } }
 		/// <summary>The level is loaded at the end of this frame.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void LoadLevel(int index) { Engine.RequestLevel(index); }
@@ -453,7 +452,6 @@ namespace UnityEngine {
 		public static void LogWarning(object message) { Write(message == null ? "Null" : message.ToString()); }
 		public static void LogError(object message) { Write(message == null ? "Null" : message.ToString()); }
 		public static void LogException(Exception exception) { Write(exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace); }
-		public static void DrawRay(Vector3 start, Vector3 dir) {}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) {}
 		static void Write(string line) {
 			Engine.Log.Add(line);
@@ -520,6 +518,5 @@ namespace UnityEngine {
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static void Save() {}
 	}
 }

@@ -19,7 +19,6 @@ namespace UnityEngine {
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -92,7 +91,6 @@ namespace UnityEngine {
 		public static bool GetKeyUp(string name) { return up.Contains(name.ToLowerInvariant()); }
 		public static bool GetKey(KeyCode key) { return GetKey(Name(key)); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(Name(key)); }
-		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(Name(key)); }
 		public static bool GetButton(string buttonName) { return GetKey(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return GetKeyDown(buttonName); }
 		public static bool GetButtonUp(string buttonName) { return GetKeyUp(buttonName); }

@@ -1,5 +1,5 @@
 // Stand-in for the engine's physics (PhysX in Unity 4): plain, not a physics engine. Colliders are
-// world axis-aligned boxes (a sphere is a real sphere only for raycasts); raycasts, OverlapSphere,
+// world axis-aligned boxes; raycasts, OverlapSphere,
 // rigidbodies that fall and stop at what they hit, trigger and collision messages, the
 // CharacterController's Move, and NavMeshAgents walking straight to their destination.
 // Engine.Frame calls Physics.Simulate after each FixedUpdate pass.
@@ -25,9 +25,6 @@ namespace UnityEngine {
 	public class Collision {
 		public Collider collider { get; internal set; }
 		public Vector3 relativeVelocity { get; internal set; }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Transform transform { get { var rb = rigidbody; return rb != null ? rb.transform : collider.transform; } }
-		public GameObject gameObject { get { var rb = rigidbody; return rb != null ? rb.gameObject : collider.gameObject; } }
 	}
 
 	/// <summary>A world axis-aligned box.</summary>
@@ -74,7 +71,6 @@ namespace UnityEngine {
 	public class Collider : Component {
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public Bounds bounds { get { var b = WorldBox(); return new Bounds((b.lo + b.hi) * 0.5f, b.hi - b.lo); } }
 		/// <summary>The rigidbody on this object or the nearest parent.</summary>
 		public Rigidbody attachedRigidbody {
 			get {
@@ -101,22 +97,6 @@ namespace UnityEngine {
 			Quaternion r = transform.rotation;
 			Vector3 e = Physics.Abs(r * new Vector3(size.x * s.x * 0.5f, 0, 0)) + Physics.Abs(r * new Vector3(0, size.y * s.y * 0.5f, 0)) + Physics.Abs(r * new Vector3(0, 0, size.z * s.z * 0.5f));
 			return new Box(transform.TransformPoint(center), e);
-		}
-	}
-
-	public class SphereCollider : Collider {
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		float WorldRadius { get { var s = Physics.Abs(transform.lossyScale); return radius * Mathf.Max(s.x, Mathf.Max(s.y, s.z)); } }
-		internal override Box WorldBox() { float r = WorldRadius; return new Box(transform.TransformPoint(center), new Vector3(r, r, r)); }
-		internal override bool Cast(Vector3 o, Vector3 d, out float t, out Vector3 n) {
-			t = 0; n = Vector3.zero;
-			Vector3 c = transform.TransformPoint(center), oc = o - c;
-			float r = WorldRadius, b = Vector3.Dot(oc, d), k = Vector3.Dot(oc, oc) - r * r, disc = b * b - k;
-			if (k < 0 || b > 0 || disc < 0) return false;
-			t = -b - Mathf.Sqrt(disc);
-			n = (o + d * t - c).normalized;
-			return true;
 		}
 	}
 
@@ -182,9 +162,7 @@ namespace UnityEngine {
 		public bool isKinematic { get; set; }
 		public CollisionDetectionMode collisionDetectionMode { get; set; }
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 		/// <summary>Changes the velocity at once, as the force would over one fixed step.</summary>
 		public void AddForce(Vector3 force, ForceMode mode) {
 			if (isKinematic) return;
@@ -198,7 +176,6 @@ namespace UnityEngine {
 		/// <summary>As AddForce; the spin an off-centre push would give is left out.</summary>
 		public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForce(force, ForceMode.Force); }
 
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0, ForceMode.Force); }
 		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
 		/// <summary>
 		/// Pushes away from explosionPosition (lowered by upwardsModifier, which lifts the push) with
@@ -224,7 +201,6 @@ namespace UnityEngine {
 		[NonSerialized] Vector3 target;
 		[NonSerialized] bool hasTarget, stopped;
 
-		public Vector3 destination { get { return hasTarget ? target : transform.position; } set { SetDestination(value); } }
 		public bool SetDestination(Vector3 target) { this.target = target; hasTarget = true; stopped = false; return true; }
 		public void Stop() { Stop(false); }
 		public void Stop(bool stopUpdates) { stopped = true; velocity = Vector3.zero; }
@@ -263,13 +239,8 @@ namespace UnityEngine {
 		/// <summary>Forgets touching pairs and restores gravity.</summary>
 		internal static void Reset() { triggers.Clear(); contacts.Clear(); gravity = new Vector3(0, -9.81f, 0); }
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, out _, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, out _, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(origin, direction, out _, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
 		/// <summary>The nearest collider (triggers too) on layerMask the ray enters within distance; one the ray starts inside is passed.</summary>
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) {

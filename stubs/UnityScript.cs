@@ -36,11 +36,6 @@ namespace UnityScript.Lang {
 	public static class UnityBuiltins {
 		public static int parseInt(string value) { return int.Parse(value, CultureInfo.InvariantCulture); }
 		public static int parseInt(float value) { return (int)value; }
-		public static int parseInt(double value) { return (int)value; }
-		public static int parseInt(int value) { return value; }
-		public static float parseFloat(string value) { return float.Parse(value, CultureInfo.InvariantCulture); }
-		public static float parseFloat(float value) { return value; }
-		public static float parseFloat(double value) { return (float)value; }
 		public static float parseFloat(int value) { return value; }
 	}
 }
@@ -51,6 +46,5 @@ namespace Boo.Lang.Runtime {
 		/// <summary>String joined with a value, as UnityScript's + does.</summary>
 		public static string op_Addition(string lhs, string rhs) { return lhs + rhs; }
 		public static string op_Addition(string lhs, object rhs) { return lhs + Convert.ToString(rhs, CultureInfo.InvariantCulture); }
-		public static string op_Addition(object lhs, string rhs) { return Convert.ToString(lhs, CultureInfo.InvariantCulture) + rhs; }
 	}
 }
