@@ -11,8 +11,8 @@ public class Aiming_script : MonoBehaviour
 	public GameObject MouseY, MouseY2;
 	public float Scale = 0.5f;
 	public bool ScaleBool;
-	float OrinX;
-	float OrinY;
+	float OrinSensitivityX;
+	float OrinSensitivityY;
 	public GameObject GunWithRifleScript;
 	public Transform AimingGuns;
 	public float delay;
@@ -53,8 +53,8 @@ public class Aiming_script : MonoBehaviour
 		{
 			// The rest sensitivity is the player's (CharactorControlerNew's MouseSensity * 10), not
 			// MouseLook's, which another weapon's aim may have scaled; Update restores it after aiming.
-			OrinX = MoveControl.GetComponent<CharactorControlerNew>().MouseSensity * 10;
-			OrinY = OrinX;
+			OrinSensitivityX = MoveControl.GetComponent<CharactorControlerNew>().MouseSensity * 10;
+			OrinSensitivityY = OrinSensitivityX;
 		}
 		// The rest position comes from the scene, overriding the inspector orin values.
 		orinX = AimingGuns.transform.localPosition.x;
@@ -101,10 +101,10 @@ public class Aiming_script : MonoBehaviour
 			if (ScaleBool)
 			{
 				// Sensitivity is always scaled from the stored rest value, so repeated frames
-				// never compound; Scale 0.5 with OrinX 10 gives 5.
-				MouseX.GetComponent<MouseLook>().sensitivityX = OrinX * Scale;
-				MouseY.GetComponent<MouseLook>().sensitivityY = OrinY * Scale;
-				MouseY2.GetComponent<MouseLook>().sensitivityY = OrinY * Scale;
+				// never compound; Scale 0.5 with OrinSensitivityX 10 gives 5.
+				MouseX.GetComponent<MouseLook>().sensitivityX = OrinSensitivityX * Scale;
+				MouseY.GetComponent<MouseLook>().sensitivityY = OrinSensitivityY * Scale;
+				MouseY2.GetComponent<MouseLook>().sensitivityY = OrinSensitivityY * Scale;
 			}
 			GearsManager.DoDraw = false;
 			nextPosX = aimX;
@@ -119,9 +119,9 @@ public class Aiming_script : MonoBehaviour
 		{
 			if (ScaleBool)
 			{
-				MouseX.GetComponent<MouseLook>().sensitivityX = OrinX;
-				MouseY.GetComponent<MouseLook>().sensitivityY = OrinY;
-				MouseY2.GetComponent<MouseLook>().sensitivityY = OrinY;
+				MouseX.GetComponent<MouseLook>().sensitivityX = OrinSensitivityX;
+				MouseY.GetComponent<MouseLook>().sensitivityY = OrinSensitivityY;
+				MouseY2.GetComponent<MouseLook>().sensitivityY = OrinSensitivityY;
 			}
 			GearsManager.DoDraw = true;
 			nextField = OrinField;
