@@ -1,7 +1,7 @@
 // Stand-in for the engine's physics (PhysX in Unity 4): plain, not a physics engine. Colliders are
-// world axis-aligned boxes; raycasts, OverlapSphere,
-// rigidbodies that fall and stop at what they hit, trigger and collision messages, the
-// CharacterController's Move, and NavMeshAgents walking straight to their destination.
+// world axis-aligned boxes; raycasts, OverlapSphere, rigidbodies that fall and stop at what they
+// hit, trigger and collision messages, the CharacterController's Move, and NavMeshAgents walking
+// straight to their destination.
 // Engine.Frame calls Physics.Simulate after each FixedUpdate pass.
 using System;
 using System.Collections.Generic;
@@ -85,7 +85,7 @@ namespace UnityEngine {
 
 		internal bool Live { get { return enabled && !destroyed && owner != null && owner.InScene && owner.activeInHierarchy; } }
 		internal virtual Box WorldBox() { return new Box(transform.position, Vector3.zero); }
-		internal virtual bool Cast(Vector3 o, Vector3 d, out float t, out Vector3 n) { return WorldBox().Cast(o, d, out t, out n); }
+		internal bool Cast(Vector3 o, Vector3 d, out float t, out Vector3 n) { return WorldBox().Cast(o, d, out t, out n); }
 	}
 
 	public class BoxCollider : Collider {
